@@ -1,0 +1,9 @@
+using System.Data;
+
+namespace Torleza.Modules.Shared
+{
+    public interface IDbConnectionFactory
+    {
+        IDbConnection CreateConnection();
+    }
+}

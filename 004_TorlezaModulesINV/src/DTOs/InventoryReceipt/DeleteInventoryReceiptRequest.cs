@@ -1,0 +1,14 @@
+using Torleza.Modules.INV.DataModels.InventoryReceipt;
+
+
+
+namespace Torleza.Modules.INV.DTOs.InventoryReceipt
+{
+    public class DeleteInventoryReceiptRequest
+    {
+        /// <summary>
+        /// Clients send this under Receipt, and binding leaves it null if the field is omitted.
+        /// </summary>
+        public DataModelsDeleteInventoryReceipt Receipt { get; set; }
+    }
+}

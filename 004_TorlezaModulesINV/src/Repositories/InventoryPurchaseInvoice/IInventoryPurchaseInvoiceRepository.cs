@@ -1,0 +1,30 @@
+using Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
+using Torleza.Modules.INV.DTOs.InventoryPurchaseInvoice;
+
+namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
+{
+    /// <summary>
+    /// The full paths must stay as written, because inside this namespace the simple name
+    /// InventoryPurchaseInvoice resolves to the namespace Repositories.InventoryPurchaseInvoice.
+    /// Get may return null rather than a list.
+    /// </summary>
+    public interface IInventoryPurchaseInvoiceRepository
+    {
+        /// <summary>
+        /// درج فاکتور خرید به همراه آیتم‌ها
+        /// </summary>
+        Task<int> InsertInventoryPurchaseInvoiceAsync(Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.InventoryPurchaseInvoice invoice,
+            List<Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.
+                InventoryPurchaseInvoiceItem> items);
+
+        /// <summary>
+        /// حذف فاکتور خرید
+        /// </summary>
+        Task<int> DeleteInventoryPurchaseInvoiceAsync(DataModelsDeleteInventoryPurchaseInvoice invoice);
+
+        /// <summary>
+        /// گرفتن فاکتور خرید
+        /// </summary>
+        Task<List<DataModelsGetInventoryPurchaseInvoice>?> GetInventoryPurchaseInvoiceAsync(GetInventoryPurchaseInvoiceRequest request);
+    }
+}

@@ -1,0 +1,27 @@
+using Torleza.Modules.INV.DataModels.InventoryDelivery;
+using Torleza.Modules.INV.DTOs.InventoryDelivery;
+
+namespace Torleza.Modules.INV.Services.InventoryDelivery
+{
+    /// <summary>
+    /// Takes DataModels create types, whereas the repository insert takes Models types. The
+    /// repeated namespace path is part of the types' full names and must be kept as written.
+    /// </summary>
+    public interface IInventoryDeliveryService
+    {
+        /// <summary>
+        /// درج حواله خروج انبار به همراه آیتم‌ها
+        /// </summary>
+        Task<int> CreateInventoryDeliveryAsync(Torleza.Modules.INV.DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery, List<Torleza.Modules.INV.DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items);
+
+        /// <summary>
+        /// حذف حواله خروج انبار
+        /// </summary>
+        Task<int> DeleteInventoryDeliveryAsync(DataModelsDeleteInventoryDelivery delivery);
+
+        /// <summary>
+        /// گرفتن حواله خروج انبار
+        /// </summary>
+        Task<List<DataModelsGetInventoryDelivery>?> GetInventoryDeliveryAsync(GetInventoryDeliveryRequest request);
+    }
+}

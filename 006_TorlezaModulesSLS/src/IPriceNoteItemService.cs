@@ -1,0 +1,17 @@
+using Torleza.Modules.SLS.DataModels.PriceNoteItem;
+using Torleza.Modules.SLS.DTOs.PriceNoteItem;
+
+/// <summary>
+/// Declared in the global namespace, unlike the other service interfaces.
+/// </summary>
+public interface IPriceNoteItemService
+{
+    #region PriceNoteItem
+
+    /// <summary>
+    /// Null or an empty list is treated as not found by the controller.
+    /// </summary>
+    Task<List<DataModelsPriceNoteItem>?> GetPriceNoteItemAsync(GetPriceNoteItemRequest question);
+    #endregion
+
+}

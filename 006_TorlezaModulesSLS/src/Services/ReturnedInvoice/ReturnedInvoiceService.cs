@@ -1,0 +1,88 @@
+using Microsoft.Extensions.Options;
+using Torleza.Modules.SLS.DataModels.ReturnedInvoice;
+using Torleza.Modules.SLS.DTOs.ReturnedInvoice;
+using Torleza.Modules.SLS.Repositories.ReturnedInvoice;
+using Torleza.Modules.Shared.Models;
+
+namespace Torleza.Modules.SLS.Services.ReturnedInvoice
+{
+    /// <summary>
+    /// Same defaulting rules as invoices, applied to returned invoices before insert.
+    /// </summary>
+    public class ReturnedInvoiceService : IReturnedInvoiceService
+    {
+        private readonly IReturnedInvoiceRepository _InvoiceRepository;
+        private readonly TorlezaSettings _settings;
+
+        public ReturnedInvoiceService(IReturnedInvoiceRepository InvoiceRepository, IOptions<TorlezaSettings> options)
+        {
+            _InvoiceRepository = InvoiceRepository;
+            _settings = options.Value;
+        }
+
+        public async Task<int> CreateReturnedInvoiceAsync(DataModelsCreateReturnedInvoice Invoice, List<DataModelsCreateReturnedInvoiceItem> items)
+        {
+            // Defaults must run before insert so the repository never receives a null fiscal year,
+            // sale type, currency or creator.
+            ApplyDefaultsIfEmpty(Invoice);
+
+            return await _InvoiceRepository.InsertReturnedInvoiceAsync(Invoice, items);
+        }
+
+        public async Task<int> DeleteReturnedInvoiceAsync(DataModelsDeleteReturnedInvoice Invoice)
+        {
+            return await _InvoiceRepository.DeleteReturnedInvoiceAsync(Invoice);
+        }
+
+        public async Task<List<DataModelsGetReturnedInvoice>> GetReturnedInvoiceAsync(GetReturnedInvoiceRequest question)
+        {
+            return await _InvoiceRepository.GetReturnedInvoiceAsync(question);
+        }
+
+        private void ApplyDefaultsIfEmpty(DataModelsCreateReturnedInvoice Invoice)
+        {
+            var rate = 1;
+            var d = _settings.Defaults;
+
+            if (Invoice.FiscalYearRef is null or <= 0)
+                Invoice.FiscalYearRef = d.FiscalYearRef;
+
+            if (Invoice.SaleTypeRef is null or <= 0)
+                Invoice.SaleTypeRef = d.SaleTypeRef;
+
+            if (Invoice.CurrencyRef is null or <= 0)
+                Invoice.CurrencyRef = d.CurrencyRef;
+
+            if (Invoice.Creator is null or <= 0)
+                Invoice.Creator = d.UserRef;
+
+            // Date part only, matching the invoice rule.
+            Invoice.Date ??= DateTime.Now.Date;
+
+            if (Invoice.CurrencyRef is null or <= 0)
+                Invoice.CurrencyRef = d.CurrencyRef;
+
+            if (Invoice.Rate is null or <= 0)
+                Invoice.Rate = rate;
+
+            // Base-currency amounts are copied without conversion by Rate, as for invoices.
+            if (Invoice.PriceInBaseCurrency is null or <= 0)
+                Invoice.PriceInBaseCurrency = Invoice.Price;
+
+            if (Invoice.DiscountInBaseCurrency is null or <= 0)
+                Invoice.DiscountInBaseCurrency = Invoice.Discount;
+
+            if (Invoice.DutyInBaseCurrency is null or <= 0)
+                Invoice.DutyInBaseCurrency = Invoice.Duty;
+
+            if (Invoice.TaxInBaseCurrency is null or <= 0)
+                Invoice.TaxInBaseCurrency = Invoice.Tax;
+
+            if (Invoice.AdditionInBaseCurrency is null or <= 0)
+                Invoice.AdditionInBaseCurrency = Invoice.Addition;
+
+            if (Invoice.SLRef is null or <= 0)
+                Invoice.SLRef = Invoice.SLRef;
+        }
+    }
+}
