@@ -65,7 +65,7 @@ namespace Torleza.Modules.Shared.Repositories
             {
                 if ( entityFullName.Contains( "Quotation" ) || entityFullName.Contains( "Invoice" ) )
                 {
-                    sqlBuilder.Append( " AND SalesTypeRef = @SalesTypeRef" );
+                    sqlBuilder.Append( " AND SaleTypeRef = @SalesTypeRef" );
                     queryparams.Add( "SalesTypeRef", propertytwo.Value );
                 }
                 else if ( entityFullName.Contains( "Inventory" ) )

@@ -54,7 +54,7 @@ namespace Torleza.Modules.ACC.Controllers
             // An empty or null result is reported as a failure, not as an empty success list.
             if (account != null && account.Count > 0)
                 return Ok(ApiResponse<object>.SuccessResponse(new { account }, "عملیات با موفقیت انجام شد"));
-            return BadRequest(ApiResponse<object>.FailResponse(500, "بانکی یافت نشد"));
+            return BadRequest(ApiResponse<object>.FailResponse(500, "حسابی یافت نشد"));
         }
     }
 }

@@ -230,14 +230,14 @@ namespace Torleza.Modules.ACC.Repositories.DL
             }
 
             // Null reaches this branch too, hence the ?? "". The term passes through
-            // PersianConvertor before matching.
+            // ArabicConvertor before matching, as Save stores the title.
             if (request.Title is not (" " or "string" or "STRING" or "String" or "Null" or "NULL" or "null" or ""))
             {
                 conditions.Add("Title LIKE @Title");
 
                 parameters.Add(
                     "Title",
-                    "%" + LanguageConvertor.PersianConvertor(request.Title ?? "") + "%");
+                    "%" + LanguageConvertor.ArabicConvertor(request.Title ?? "") + "%");
             }
 
             if (request.Type != null && request.Type > 0)
@@ -269,7 +269,7 @@ namespace Torleza.Modules.ACC.Repositories.DL
 
                 parameters.Add(
                     "Search",
-                    "%" + LanguageConvertor.PersianConvertor(request.Search ?? "") + "%");
+                    "%" + LanguageConvertor.ArabicConvertor(request.Search ?? "") + "%");
             }
 
             if (conditions.Count > 0)

@@ -1,12 +1,17 @@
 using Torleza.Modules.ACC.DataModels.Account;
 using Torleza.Modules.ACC.DTOs.Account;
 
-namespace Torleza.Modules.ACC.Services.Account;
-
-/// <summary>
-/// Contract for looking up accounts by a request.
-/// </summary>
-public interface IAccountService
+namespace Torleza.Modules.ACC.Services.Account
 {
-    Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest account);
+    /// <summary>
+    /// Account search service called by AccountController.
+    /// Contract for looking up accounts by a request.
+    /// </summary>
+    public interface IAccountService
+    {
+        /// <summary>
+        /// Returning null or an empty list makes the controller answer with an error.
+        /// </summary>
+        Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest account);
+    }
 }
