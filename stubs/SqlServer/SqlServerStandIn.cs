@@ -24,12 +24,9 @@ namespace Torleza.Stubs.SqlServer
                 Directory.CreateDirectory( _folder );
                 using var connection = (StandInConnection)CreateConnection();
                 connection.Open();
-                foreach ( var file in Directory.GetFiles( AppContext.BaseDirectory, "schema*.sql" ).OrderBy( f => f != Path.Combine( AppContext.BaseDirectory, "schema.sql" ) ).ThenBy( f => f ) )
-                {
-                    using var command = connection.CreateCommand();
-                    command.CommandText = File.ReadAllText( file );
-                    command.ExecuteNonQuery();
-                }
+                using var command = connection.CreateCommand();
+                command.CommandText = File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "schema.sql" ) );
+                command.ExecuteNonQuery();
             }
         }
 

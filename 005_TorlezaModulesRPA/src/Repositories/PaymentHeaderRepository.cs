@@ -54,7 +54,7 @@ namespace Torleza.Modules.RPA.Repositories
             {
                 // ساخت شماره خود سند
                 int paymentHeaderId = await _idGenerationRepository.GetNextIdAsync(
-                    key: "RPA.PaymentHeader",
+                    tableName: "RPA.PaymentHeader",
                     connection: connection,
                     transaction: transaction
                 );
@@ -132,7 +132,7 @@ namespace Torleza.Modules.RPA.Repositories
                 foreach (var cheque in cheques ?? new List<DataModelsCreatePaymentCheque>())
                 {
                     int paymentChequeId = await _idGenerationRepository.GetNextIdAsync(
-                        key: "RPA.PaymentCheque",
+                        tableName: "RPA.PaymentCheque",
                         connection: connection,
                         transaction: transaction
                     );
@@ -199,7 +199,7 @@ namespace Torleza.Modules.RPA.Repositories
                 foreach (var draft in drafts ?? new List<DataModelsCreatePaymentDraft>())
                 {
                     int paymentDraftId = await _idGenerationRepository.GetNextIdAsync(
-                        key: "RPA.PaymentDraft",
+                        tableName: "RPA.PaymentDraft",
                         connection: connection,
                         transaction: transaction
                     );

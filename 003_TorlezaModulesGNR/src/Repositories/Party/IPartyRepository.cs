@@ -13,6 +13,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
         /// Takes a data model rather than a DTO; the int result comes from the implementation.
         /// </summary>
         Task<int> CreatePartyAsync(DataModelsCreateParty party);
+        Task<int> DeletePartyAsync(DataModelsDeleteParty party);
 
     }
 }

@@ -3,7 +3,7 @@ using Torleza.Modules.GNR.DataModels.Party;
 using Torleza.Modules.GNR.DataModels.PartyAddress;
 using Torleza.Modules.GNR.DataModels.PartyPhone;
 using Torleza.Modules.GNR.DTOs.Party;
-using Torleza.Modules.GNR.Models.DL;
+using DL = Torleza.Modules.ACC.DataModels.DL.DataModelsGetDL;
 using Torleza.Modules.GNR.Models.ExtraData;
 using Torleza.Modules.GNR.Models.PartyAddress;
 using Torleza.Modules.GNR.Models.PartyPhone;
@@ -48,7 +48,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 var sql = "";
 
                 // Query is matched exactly and case-sensitively. Null or any other value uses the
-                // default query, which joins no phone or address.
+                // default query, which joins the main phone for filtering but returns no phone or address.
                 switch (Party.Query)
                 {
                     case "partyphone":
@@ -61,7 +61,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         sql = @"SELECT GNR.Party.*, GNR.PartyPhone.Phone, ACC.DL.Code, ACC.DL.Title, GNR.PartyAddress.Address, GNR.PartyAddress.LocationRef AS CityRef, GNR.PartyAddress.ZipCode, City.Title AS CityTitle, GNR.Location.Title AS ProvinceTitle, GNR.Location.LocationId AS ProvinceRef FROM GNR.Location RIGHT OUTER JOIN GNR.Location AS City ON GNR.Location.LocationId = City.Parent RIGHT OUTER JOIN GNR.PartyAddress ON City.LocationId = GNR.PartyAddress.LocationRef RIGHT OUTER JOIN GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId ON GNR.PartyAddress.PartyRef = GNR.Party.PartyId AND GNR.PartyAddress.IsMain = '1' LEFT OUTER JOIN GNR.PartyPhone ON GNR.Party.PartyId = GNR.PartyPhone.PartyRef AND GNR.PartyPhone.IsMain = '1' WHERE (GNR.Party.PartyId > 0)";
                         break;
                     default:
-                        sql = "SELECT GNR.Party.*, ACC.DL.Code, ACC.DL.Title FROM GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId  WHERE GNR.Party.PartyID > 0";
+                        sql = "SELECT GNR.Party.*, ACC.DL.Code, ACC.DL.Title FROM GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId LEFT OUTER JOIN GNR.PartyPhone ON GNR.Party.PartyId = GNR.PartyPhone.PartyRef AND GNR.PartyPhone.IsMain = '1' WHERE GNR.Party.PartyID > 0";
                         break;
 
                 }
@@ -78,10 +78,8 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     // ---------- Search ----------
                     if (!string.IsNullOrWhiteSpace(Party.Search) && !new[] { "null", "string" }.Contains(Party.Search, StringComparer.OrdinalIgnoreCase))
                     {
-                        // Search, the PartyPhone filter and the Phone sort all refer to
-                        // GNR.PartyPhone, which only the "partyphone" and "partyphoneaddress"
-                        // queries join. A blank Search, or the literal "null" or "string" in any
-                        // case, counts as absent.
+                        // A blank Search, or the literal "null" or "string" in any case, counts
+                        // as absent.
                         whereClauses.Add(@"
         (
             GNR.Party.Name LIKE @Search
@@ -163,9 +161,9 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         new
                         {
                             Party.PartyId,
-                            Search = $"%{Party.Search}%",
-                            PartyLastName = $"%{Party.PartyLastName}%",
-                            PartyName = $"%{Party.PartyName}%",
+                            Search = $"%{LanguageConvertor.ArabicConvertor(Party.Search)}%",
+                            PartyLastName = $"%{LanguageConvertor.ArabicConvertor(Party.PartyLastName)}%",
+                            PartyName = $"%{LanguageConvertor.ArabicConvertor(Party.PartyName)}%",
                             PartyPhone = $"%{Party.PartyPhone}%",
                             PartyCode = $"%{Party.PartyCode}%",
                             PartyIdentification = $"%{Party.PartyIdentification}%",
@@ -190,7 +188,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
 
         /// <summary>
-        /// Creates a party when PartyId is zero or negative and returns the new id. Otherwise edits
+        /// Creates a party when PartyId is missing, zero or negative and returns the new id. Otherwise edits
         /// the existing party and returns its id, or 0 when it is not found.
         /// </summary>
         public async Task<int> CreatePartyAsync(DataModelsCreateParty party)
@@ -203,9 +201,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
             // disposing it rolls back every insert made so far, the DL row included.
             using var transaction = connection.BeginTransaction();
 
-            // A null PartyId also goes to the edit branch, because a lifted comparison with null
-            // is false. The edit lookup then finds no row and the method returns 0.
-            if (party.PartyId <= 0)
+            if (party.PartyId is null or <= 0)
             {
 
                 // The DL row must exist before the Party row, whose DLRef points at this id. Every
@@ -544,7 +540,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     var create_party_phone = "INSERT INTO [GNR].[PartyPhone] ([PartyPhoneId] ,[PartyRef] ,[IsMain] ,[Type] ,[Phone] ,[Version]) VALUES (@PartyPhoneId ,@PartyRef ,@IsMain ,@Type ,@Phone ,@Version)";
 
-                    await connection.ExecuteScalarAsync<string>(create_party_phone, new PartyPhone
+                    await connection.ExecuteScalarAsync<string>(create_party_phone, new Models.PartyPhone.PartyPhone
                     {
                         Version = 1,
                         Type = 2,
@@ -568,7 +564,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     var create_party_address = "INSERT INTO [GNR].[PartyAddress] ([PartyAddressId] ,[PartyRef] ,[IsMain] ,[Type] ,[Address] ,[LocationRef] ,[ZipCode] ,[Adress_En] ,[Version] ,[Latitude] ,[Longitude] ,[Title] ,[Guid] ,[BranchCode]) VALUES (@PartyAddressId ,@PartyRef ,@IsMain ,@Type ,@Address ,@LocationRef ,@ZipCode ,@Adress_En ,@Version ,@Latitude ,@Longitude ,@Title ,@Guid ,@BranchCode)";
 
-                    await connection.ExecuteScalarAsync<string>(create_party_address, new PartyAddress
+                    await connection.ExecuteScalarAsync<string>(create_party_address, new Models.PartyAddress.PartyAddress
                     {
                         Version = 1,
                         Type = 6,
@@ -635,6 +631,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
+                            __party_info.DLRef,
                             Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName + "(" + party.Phone + ")")
                         }, transaction: transaction);
                     }
@@ -644,6 +641,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         // never allocates a new one. "00001" appears only when that code is null.
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
+                            __party_info.DLRef,
                             Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName + "(" + (__party_info?.Code ?? "00001") + ")")
                         }, transaction: transaction);
                     }
@@ -651,6 +649,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
+                            __party_info.DLRef,
                             Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName)
                         }, transaction: transaction);
                     }
@@ -665,6 +664,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     // left null are written as false, so a request that omits them clears them.
                     await connection.ExecuteScalarAsync<int?>(update_party, new DynamicParameters(new DataModelsGetParty()
                     {
+                        Type = party.Type,
                         Name = LanguageConvertor.ArabicConvertor(party.Name),
                         LastName = LanguageConvertor.ArabicConvertor(party.LastName),
                         EconomicCode = party.EconomicCode,
@@ -684,7 +684,9 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     if (party.Phone != null)
                     {
-                        await connection.ExecuteScalarAsync<int?>(update_party, new DynamicParameters(new DataModelsGetPartyPhone()
+                        var update_party_phone = "UPDATE [GNR].[PartyPhone] SET Phone = @Phone WHERE PartyRef = @PartyRef AND IsMain = 1";
+
+                        await connection.ExecuteScalarAsync<int?>(update_party_phone, new DynamicParameters(new DataModelsGetPartyPhone()
                         {
                             PartyRef = party.PartyId ?? 0,
                             Phone = party.Phone,
@@ -698,7 +700,9 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     if (party.Address != null || party.LocationRef != null)
                     {
-                        await connection.ExecuteScalarAsync<int?>(update_party, new DynamicParameters(new DataModelsGetPartyAddress()
+                        var update_party_address = "UPDATE [GNR].[PartyAddress] SET Address = @Address ,LocationRef = @LocationRef ,ZipCode = @ZipCode WHERE PartyRef = @PartyRef AND IsMain = 1";
+
+                        await connection.ExecuteScalarAsync<int?>(update_party_address, new DynamicParameters(new DataModelsGetPartyAddress()
                         {
                             PartyRef = party.PartyId ?? 0,
                             Address = LanguageConvertor.ArabicConvertor(party.Address),
@@ -730,6 +734,29 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
         }
 
+        public async Task<int> DeletePartyAsync(DataModelsDeleteParty party)
+        {
+            using var connection = _dbConnectionFactory.CreateConnection();
+            if (connection.State != ConnectionState.Open)
+                connection.Open();
+            using var transaction = connection.BeginTransaction();
 
+            var get_party_id = party.PartyId > 0
+                ? "SELECT PartyId FROM GNR.Party WHERE PartyId = @PartyId"
+                : "SELECT GNR.Party.PartyId FROM GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId WHERE ACC.DL.Type = 2 AND ISNUMERIC(ACC.DL.Code) = 1 AND CAST(ACC.DL.Code AS INT) = @Number";
+
+            var __party_id = await connection.QueryFirstOrDefaultAsync<int?>(get_party_id, new { party.PartyId, party.Number }, transaction: transaction);
+
+            if (__party_id == null)
+                return 0;
+
+            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyPhone] WHERE PartyRef = @PartyId", new { PartyId = __party_id }, transaction);
+            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyAddress] WHERE PartyRef = @PartyId", new { PartyId = __party_id }, transaction);
+            await connection.ExecuteAsync("DELETE FROM [GNR].[Party] WHERE PartyId = @PartyId", new { PartyId = __party_id }, transaction);
+
+            transaction.Commit();
+
+            return (int)__party_id;
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                 {
                     // Placeholder words and blank input count as no search; any other text is
                     // wrapped as %text% below, so it matches anywhere inside the stored number.
-                    if (PartyPhone.Search is not ("null" or "NULL" or "string"
+                    if (PartyPhone.Search is not (null or "null" or "NULL" or "string"
                                                   or "STRING" or "String" or " " or ""))
                         AConditions.Add("Phone LIKE @Search");
 

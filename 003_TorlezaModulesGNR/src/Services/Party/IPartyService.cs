@@ -1,4 +1,3 @@
-using Torleza.Modules.Shared.SharedViewModels.Errors.Api;
 using System.Collections.Generic;
 using Torleza.Modules.GNR.DataModels.Party;
 using Torleza.Modules.GNR.DTOs.Party;

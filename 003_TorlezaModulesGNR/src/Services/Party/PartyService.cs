@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using Torleza.Modules.GNR.DataModels.Party;
 using Torleza.Modules.GNR.DTOs.Party;
 using Torleza.Modules.GNR.Repositories.Party;
@@ -11,9 +12,10 @@ namespace Torleza.Modules.GNR.Services.Party
 
         private readonly TorlezaSettings _settings;
 
-        public PartyService(IPartyRepository PartyRepository)
+        public PartyService(IPartyRepository PartyRepository, IOptions<TorlezaSettings> options)
         {
             _PartyRepository = PartyRepository;
+            _settings = options.Value;
         }
 
         public async Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest question)
@@ -26,6 +28,11 @@ namespace Torleza.Modules.GNR.Services.Party
             // Mutates the caller's object in place before it is stored.
             ApplyDefaultsIfEmpty(party);
             return await _PartyRepository.CreatePartyAsync(party);
+        }
+
+        public async Task<int> DeletePartyAsync(DataModelsDeleteParty party)
+        {
+            return await _PartyRepository.DeletePartyAsync(party);
         }
 
         private void ApplyDefaultsIfEmpty(DataModelsCreateParty party)

@@ -1,5 +1,3 @@
-using Torleza.Modules.INV.Models.InventoryReceiptItem;
-
 namespace Torleza.Modules.INV.Models.InventoryReceipt
 {
     /// <summary>

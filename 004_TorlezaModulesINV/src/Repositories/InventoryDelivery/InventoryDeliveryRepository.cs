@@ -1,6 +1,5 @@
 using Dapper;
 using Torleza.Modules.INV.DataModels.InventoryDelivery;
-using Torleza.Modules.INV.DataModels.WarehouseStock;
 using Torleza.Modules.INV.DTOs.InventoryDelivery;
 using Torleza.Modules.Shared;
 using Torleza.Modules.Shared.Repositories;

@@ -350,10 +350,8 @@ namespace Torleza.Modules.INV.Repositories.InventoryReceipt
             if (connection.State != ConnectionState.Open)
                 connection.Open();
 
-            // The header query uses INNER JOIN for ACC.Voucher and the transport ACC.Account. A
-            // receipt is listed only if both AccountingVoucherRef and TransportBrokerSLAccountRef
-            // match a row there. The stock, deliverer DL, SL account and transporter DL joins are
-            // outer joins, so missing refs only leave their code and title columns null.
+            // All joins are outer joins, so missing refs only leave their code and title columns
+            // null.
             string sql = @"
         SELECT INV.InventoryReceipt.InventoryReceiptID, INV.InventoryReceipt.IsReturn, INV.InventoryReceipt.Type, INV.InventoryReceipt.PurchaseType, INV.InventoryReceipt.StockRef, INV.InventoryReceipt.DelivererDLRef, 
                   INV.InventoryReceipt.SLAccountRef, INV.InventoryReceipt.Number, INV.InventoryReceipt.Date, INV.InventoryReceipt.AccountingVoucherRef, INV.InventoryReceipt.PaymentHeaderRef, 
@@ -364,8 +362,8 @@ namespace Torleza.Modules.INV.Repositories.InventoryReceipt
                   INV.InventoryReceipt.Description, INV.InventoryReceipt.TotalOtherCost, INV.InventoryReceipt.IsWastage, S.Code AS StockCode, S.Title AS StockTitle, D.Code AS DLCode, D.Title AS DLTitle, 
                   A.Code AS AccountCode, A.Title AS AccountTitle, V.Number AS VoucherNumber, V.Description AS VoucherDescription, T.Code AS TransportAccountCode, T.Title AS TransportAccountTitle, 
                   TD.Code AS TransportDLCode, TD.Title AS TransportDLTitle
-FROM     INV.InventoryReceipt INNER JOIN
-                  ACC.Voucher AS V ON INV.InventoryReceipt.AccountingVoucherRef = V.VoucherId INNER JOIN
+FROM     INV.InventoryReceipt LEFT OUTER JOIN
+                  ACC.Voucher AS V ON INV.InventoryReceipt.AccountingVoucherRef = V.VoucherId LEFT OUTER JOIN
                   ACC.Account AS T ON INV.InventoryReceipt.TransportBrokerSLAccountRef = T.AccountId LEFT OUTER JOIN
                   ACC.DL AS TD ON INV.InventoryReceipt.TransporterDLRef = TD.DLId LEFT OUTER JOIN
                   INV.Stock AS S ON INV.InventoryReceipt.StockRef = S.StockID LEFT OUTER JOIN

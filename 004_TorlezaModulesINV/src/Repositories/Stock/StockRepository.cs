@@ -4,8 +4,6 @@ using Torleza.Modules.INV.DataModels.Stock;
 using Torleza.Modules.INV.DTOs.Stock;
 using Torleza.Modules.INV.Repositories.Unit;
 using Torleza.Modules.Shared;
-using Torleza.Modules.Shared.Infrastructure;
-using Torleza.Modules.Shared.MessageDtos;
 using Torleza.Modules.Shared.Repositories;
 using Torleza.Modules.Shared.Utilities;
 using System.Data;
@@ -235,7 +233,7 @@ namespace Torleza.Modules.INV.Repositories.Stock
                     filters.Add("Title LIKE @Title");
                     // Title uses a substring LIKE match, and wildcard characters in the input are
                     // not escaped.
-                    parameters.Add("Title", $"%{request.Title}%");
+                    parameters.Add("Title", $"%{LanguageConvertor.ArabicConvertor(request.Title)}%");
                 }
                 if (filters.Any())
                     query += " AND " + string.Join(" AND ", filters);

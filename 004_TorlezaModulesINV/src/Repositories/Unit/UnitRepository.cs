@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Torleza.Modules.INV.DataModels.Unit;
 using Torleza.Modules.INV.DTOs.Unit;
 using Torleza.Modules.Shared;
-using Torleza.Modules.Shared.Infrastructure;
-using Torleza.Modules.Shared.MessageDtos;
 using Torleza.Modules.Shared.Repositories;
 using Torleza.Modules.Shared.Utilities;
 using System.Data;

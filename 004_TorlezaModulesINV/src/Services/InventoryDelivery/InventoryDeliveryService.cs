@@ -32,8 +32,8 @@ public class InventoryDeliveryService : IInventoryDeliveryService
     /// repository call and returns that call's result.
     /// </summary>
     public async Task<int> CreateInventoryDeliveryAsync(
-        DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery,
-        List<DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items)
+        DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery,
+        List<DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items)
     {
         delivery.IsReturn ??= false;
         delivery.Date ??= System.DateTime.Now.Date;
@@ -98,10 +98,6 @@ public class InventoryDeliveryService : IInventoryDeliveryService
                 item.ItemRef = null;
 
             item.IsReturn ??= false;
-
-            // RemainingQuantity is a nullable type, so default here is null and this line leaves
-            // it null; the real default is set later from Quantity in ApplyDefaultsIfEmpty.
-            item.RemainingQuantity ??= default;
 
             item.RemainingSecondaryQuantity ??= default;
 

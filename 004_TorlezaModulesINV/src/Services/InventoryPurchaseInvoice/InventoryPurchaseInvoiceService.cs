@@ -31,7 +31,14 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
         public async Task<int> CreateInventoryPurchaseInvoiceAsync(DataModelsCreateInventoryPurchaseInvoice invoice, List<DataModelsCreateInventoryPurchaseInvoiceItem> items)
         {
             int factorCurrencyRate = 1;
-            InventoryPurchaseInvoice invoicePurchase = new();
+            InventoryPurchaseInvoice invoicePurchase = new()
+            {
+                VendorDLRef = invoice.VendorDLRef, Number = invoice.Number, InvoiceNumber = invoice.InvoiceNumber, Date = invoice.Date,
+                CurrencyRef = invoice.CurrencyRef, CurrencyRate = invoice.CurrencyRate, TotalPrice = invoice.TotalPrice,
+                TotalPriceInBaseCurrency = invoice.TotalPriceInBaseCurrency, TotalTax = invoice.TotalTax, TotalDuty = invoice.TotalDuty,
+                TotalTransportPrice = invoice.TotalTransportPrice, TotalNetPrice = invoice.TotalNetPrice, TotalNetPriceInBaseCurrency = invoice.TotalNetPriceInBaseCurrency,
+                PaymentHeaderRef = invoice.PaymentHeaderRef, Type = invoice.Type, PartyAddressRef = invoice.PartyAddressRef, Description = invoice.Description
+            };
             List<InventoryPurchaseInvoiceItem> DataModelsCreateInventoryPurchaseInvoiceItem = new();
             // PRE PROCESS
             if (invoice.Number == null || invoice.Number <= 0) invoicePurchase.Number = null;
@@ -46,7 +53,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
             if (invoice.TotalTax == null || invoice.TotalTax <= 0) invoicePurchase.TotalTax = null;
             if (invoice.TotalPriceInBaseCurrency == null || invoice.TotalPriceInBaseCurrency <= 0) invoicePurchase.TotalPriceInBaseCurrency = null;
             if (invoice.TotalPrice == null || invoice.TotalPrice <= 0) invoicePurchase.TotalPrice = null;
-            if (invoice.TotalNetPriceInBaseCurrency == null || invoice.TotalNetPriceInBaseCurrency <= 0) invoicePurchase.TotalPrice = null;
+            if (invoice.TotalNetPriceInBaseCurrency == null || invoice.TotalNetPriceInBaseCurrency <= 0) invoicePurchase.TotalNetPriceInBaseCurrency = null;
             if (invoice.TotalNetPrice == null || invoice.TotalNetPrice <= 0) invoicePurchase.TotalNetPrice = null;
             if (invoice.TotalDuty == null || invoice.TotalDuty <= 0) invoicePurchase.TotalDuty = null;
             if (invoice.PartyAddressRef == null || invoice.PartyAddressRef <= 0) invoicePurchase.PartyAddressRef = null;
@@ -59,7 +66,17 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                 int currentRowNumber = 1;
                 foreach (var itemDto in items)
                 {
-                    InventoryPurchaseInvoiceItem invoicePurchaseItem = new();
+                    InventoryPurchaseInvoiceItem invoicePurchaseItem = new()
+                    {
+                        ItemRef = itemDto.ItemRef, Quantity = itemDto.Quantity, SecondaryQuantity = itemDto.SecondaryQuantity,
+                        RemainingQuantity = itemDto.RemainingQuantity, RemainingSecondaryQuantity = itemDto.RemainingSecondaryQuantity,
+                        CurrencyRate = itemDto.CurrencyRate, Fee = itemDto.Fee, FeeInBaseCurrency = itemDto.FeeInBaseCurrency,
+                        Price = itemDto.Price, PriceInBaseCurrency = itemDto.PriceInBaseCurrency, Discount = itemDto.Discount,
+                        DiscountInBaseCurrentcy = itemDto.DiscountInBaseCurrentcy, Addition = itemDto.Addition, AdditionInBaseCurrency = itemDto.AdditionInBaseCurrency,
+                        Tax = itemDto.Tax, TaxInBaseCurrency = itemDto.TaxInBaseCurrency, Duty = itemDto.Duty, DutyInBaseCurrency = itemDto.DutyInBaseCurrency,
+                        TransportPrice = itemDto.TransportPrice, TransportTax = itemDto.TransportTax, TransportDuty = itemDto.TransportDuty,
+                        TransportDescription = itemDto.TransportDescription, NetPriceInBaseCurrency = itemDto.NetPriceInBaseCurrency, Description = itemDto.Description
+                    };
 
                     // Any of these placeholder texts, the empty string or a single space count as
                     // no description and become null.
@@ -93,7 +110,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                             invoicePurchaseItem.Tax = null;
 
                     if (itemDto.TaxInBaseCurrency == null || itemDto.TaxInBaseCurrency <= 0)
-                            invoicePurchaseItem.Tax = null;
+                            invoicePurchaseItem.TaxInBaseCurrency = null;
 
                     // Fee, fee in base currency, remaining quantity and quantity fall back to 0
                     // rather than null.

@@ -310,12 +310,11 @@ public class BankBranchRepository : IBankBranchRepository
     var take = request.Take!.Value;
     var skip = request.Skip!.Value;
 
-    // Reads from RPA.BankBranch while saves and deletes write INV.BankBranch. Rows are always
-    // ordered, because OFFSET/FETCH is only valid after an ORDER BY.
+    // Rows are always ordered, because OFFSET/FETCH is only valid after an ORDER BY.
     var query = $@"
         SELECT
           *
-        FROM RPA.BankBranch
+        FROM INV.BankBranch
         {whereSql}
         ORDER BY {sortColumn} {sortDirection}
         OFFSET @Skip ROWS

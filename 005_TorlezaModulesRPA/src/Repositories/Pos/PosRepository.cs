@@ -369,7 +369,7 @@ public class PosRepository : IPosRepository
             var sql = $@"
         SELECT
             *
-        FROM RPA.Pos
+        FROM INV.Pos
         {whereClause}
         ORDER BY {sortBy} {sortDirection}
         OFFSET @Skip ROWS

@@ -175,7 +175,7 @@ namespace Torleza.Modules.RPA.Repositorires.Cash
             var sql = @"
             SELECT
                 *
-            FROM RPA.Cash
+            FROM ACC.Cash
             WHERE 1 = 1";
 
             var whereClauses = new List<String>();

@@ -5,6 +5,8 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
     /// <summary>
     /// Invoice header payload. Every member is nullable, so omitted fields bind as null, while the
     /// stored Invoice model uses non-nullable defaults.
+    /// Input shape for an invoice header. The controller's Save accepts it when CustomerPartyRef is
+    /// positive or one of the code, phone or identification code strings is set.
     /// </summary>
     public class DataModelsCreateInvoice
     {
@@ -21,6 +23,9 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
         public int? Number { get; set; }
         public DateTime? Date { get; set; }
         public int? CurrencyRef { get; set; }
+        /// <summary>
+        /// Carried as is; nothing shown reads it.
+        /// </summary>
         public int? SLRef { get; set; }
         public int? DeliveryLocationRef { get; set; }
         /// <summary>
@@ -49,12 +54,22 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
         public bool? ShouldControlCustomerCredit { get; set; }
         public string? Guid { get; set; }
         public bool? BaseOnInventoryDelivery { get; set; }
-        public string? Description { get; set; }
+        /// <summary>
+        /// Non-nullable string with no initialiser, so it is null when the caller omits it.
+        /// </summary>
+        public string Description { get; set; }
         /// <summary>
         /// This is nullable here and in the stored model, so an invoice may lack this timestamp.
         /// </summary>
         public DateTime? TaxPayerBillIssueDateTime { get; set; }
-        public string? CustomerRealName { get; set; }
+        /// <summary>
+        /// These default to an empty string only when the property is absent from the request. An
+        /// explicit JSON null still sets null, which Save also rejects.
+        /// </summary>
+        public string? CustomerRealName { get; set; } = string.Empty;
+        public string? CustomerPartyPhone { get; set; } = string.Empty;
+        public string? CustomerPartyIdentificationCode { get; set; } = string.Empty;
+        public string? CustomerPartyCode { get; set; } = string.Empty;
         public string? CustomerRealName_En { get; set; }
         public int? AgreementRef { get; set; }
         public decimal? AdditionFactor_VatEffective { get; set; }

@@ -3,13 +3,19 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
     /// <summary>
     /// Invoice line payload. InvoiceRef names its header, and all members are nullable, so new
     /// lines may omit ids.
+    /// Input shape for one invoice line. It carries no invoice key, so the header and lines go to
+    /// the service together.
     /// </summary>
     public class DataModelsCreateInvoiceItem
     {
         public int? InvoiceItemID { get; set; }
         public int? InvoiceRef { get; set; }
         public int? RowID { get; set; }
+        /// <summary>
+        /// ItemRef and ItemCode are both optional, so a line can name its item either way.
+        /// </summary>
         public int? ItemRef { get; set; }
+        public string? ItemCode { get; set; }
         public int? TracingRef { get; set; }
         public int? StockRef { get; set; }
         public decimal? Quantity { get; set; }
@@ -41,6 +47,7 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
         public decimal? Rate { get; set; }
         /// <summary>
         /// QuotationItemRef and OrderItemRef link back to source lines, and either may be null.
+        /// Set when the line is drawn from a quotation line.
         /// </summary>
         public int? QuotationItemRef { get; set; }
         public int? OrderItemRef { get; set; }

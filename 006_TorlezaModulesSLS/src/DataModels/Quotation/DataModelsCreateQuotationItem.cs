@@ -3,6 +3,8 @@ namespace Torleza.Modules.SLS.DataModels.Quotation
     /// <summary>
     /// Quotation line payload. QuotationRef names the parent header; it and QuotationItemID are
     /// nullable, so a new line may omit them.
+    /// Input shape for one quotation line. It carries no quotation key, so the owning quotation is
+    /// supplied separately.
     /// </summary>
     public class DataModelsCreateQuotationItem
     {
@@ -10,14 +12,19 @@ namespace Torleza.Modules.SLS.DataModels.Quotation
         public int? QuotationRef { get; set; }
         public int? RowID { get; set; }
         public int? ItemRef { get; set; }
+        public string? ItemCode { get; set; }
         public int? TracingRef { get; set; }
         public int? StockRef { get; set; }
-        public decimal? Quantity { get; set; }
+        /// <summary>
+        /// Quantity, Fee, Price, Discount, Addition, Tax and Duty default to 0 when omitted, never
+        /// null.
+        /// </summary>
+        public decimal Quantity { get; set; }
         public decimal? SecondaryQuantity { get; set; }
-        public decimal? Fee { get; set; }
-        public decimal? Price { get; set; }
+        public decimal Fee { get; set; }
+        public decimal Price { get; set; }
         public decimal? PriceInBaseCurrency { get; set; }
-        public decimal? Discount { get; set; }
+        public decimal Discount { get; set; }
         public decimal? DiscountInBaseCurrency { get; set; }
         /// <summary>
         /// Price info and aggregate amount discounts each carry a rate, a price and a percent.
@@ -31,17 +38,18 @@ namespace Torleza.Modules.SLS.DataModels.Quotation
         public decimal? AggregateAmountPercentDiscount { get; set; }
         public decimal? CustomerDiscount { get; set; }
         public decimal? CustomerDiscountRate { get; set; }
-        public decimal? Addition { get; set; }
+        public decimal Addition { get; set; }
         public decimal? AdditionInBaseCurrency { get; set; }
-        public decimal? Tax { get; set; }
+        public decimal Tax { get; set; }
         public decimal? TaxInBaseCurrency { get; set; }
-        public decimal? Duty { get; set; }
+        public decimal Duty { get; set; }
         public decimal? DutyInBaseCurrency { get; set; }
         public decimal? AdditionFactor_VatEffective { get; set; }
         public decimal? AdditionFactorInBaseCurrency_VatEffective { get; set; }
         public decimal? AdditionFactor_VatIneffective { get; set; }
         public decimal? AdditionFactorInBaseCurrency_VatIneffective { get; set; }
         public decimal? NetPriceInBaseCurrency { get; set; }
+        public decimal? NetPrice { get; set; }
         public decimal? Rate { get; set; }
         /// <summary>
         /// UsedQuantity is carried apart from Quantity, and nothing here keeps it at or below

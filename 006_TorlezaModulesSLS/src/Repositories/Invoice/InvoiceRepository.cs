@@ -154,7 +154,7 @@ WHERE InvoiceID = @InvoiceID";
                                 // freshly generated ids.
                                 await connection.ExecuteAsync("DELETE FROM SLS.InvoiceItem Where InvoiceRef = @InvoiceRef", new
                                 {
-                                    InvoiceRef = Invoice.InvoiceID
+                                    InvoiceRef = edit_Invoice.InvoiceID
                                 }, transaction);
                                 foreach (var item in items)
                                 {
@@ -173,7 +173,7 @@ WHERE InvoiceID = @InvoiceID";
                                     // The item is resolved in order: by the given ItemRef, then by
                                     // ItemCode. The ?? 0 keeps ItemRef non-null, so the check that
                                     // follows depends on the <= 0 test.
-                                    if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID", new { item.ItemRef }, transaction) ?? 0; }
+                                    if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID", new { ItemID = item.ItemRef }, transaction) ?? 0; }
                                     if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE Code = @Code", new { Code = item.ItemCode }, transaction) ?? 0; }
 
                                     // A line whose item cannot be resolved aborts the whole edit,
@@ -431,11 +431,10 @@ WHERE InvoiceID = @InvoiceID";
                         // A missing date defaults to today. The time part is dropped both here and
                         // in Date below.
                         Invoice.Date = Invoice.Date ?? DateTime.Now.Date;
-                        // NetPrice uses lifted nullable arithmetic, and ?? applies to the whole
-                        // sum. For example, Price 1000, Tax 90, Duty 0, Addition 10 and Discount
-                        // 100 give 1000. If any one of them is null, the whole result is 0. Other
-                        // missing values default to the constants shown, and State and Version
-                        // both start at 1.
+                        // NetPrice is Price + Tax + Duty + Addition - Discount, an omitted amount
+                        // counting as 0. For example, Price 1000, Tax 90, Duty 0, Addition 10 and
+                        // Discount 100 give 1000. Other missing values default to the constants
+                        // shown, and State and Version both start at 1.
                         var data = new Models.Invoice.Invoice
                         {
                             InvoiceID = newInvoiceId,
@@ -467,7 +466,7 @@ WHERE InvoiceID = @InvoiceID";
                             DeliveryLocationRef = 1,
                             LastModificationDate = DateTime.Now,
                             LastModifier = Invoice.Creator ?? 1,
-                            NetPriceInBaseCurrency = Invoice.Price + Invoice.Tax + Invoice.Duty + Invoice.Addition - Invoice.Discount ?? 0,
+                            NetPriceInBaseCurrency = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0),
                             PartyAddressRef = Invoice.PartyAddressRef,
                             Version = 1,
                             SettlementType = 1,
@@ -483,7 +482,7 @@ WHERE InvoiceID = @InvoiceID";
                             ShouldControlCustomerCredit = true,
                             QuotationRef = Invoice.QuotationRef ?? null,
                             OrderRef = null,
-                            NetPrice = Invoice.Price + Invoice.Tax + Invoice.Duty + Invoice.Addition - Invoice.Discount ?? 0,
+                            NetPrice = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0),
                         };
 
 
@@ -606,7 +605,7 @@ WHERE InvoiceID = @InvoiceID";
                             // item aborts the whole creation.
                             if (item.ItemRef == null || item.ItemRef <= 0)
                             {
-                                item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID", new { item.ItemRef }, transaction) ?? 0;
+                                item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID", new { ItemID = item.ItemRef }, transaction) ?? 0;
                             }
                             if (item.ItemRef == null || item.ItemRef <= 0)
                             {

@@ -1,8 +1,6 @@
 using Dapper;
 using Microsoft.Extensions.Options;
 using Torleza.Modules.Shared;
-using Torleza.Modules.Shared.DTOs;
-using Torleza.Modules.Shared.Middlewares;
 using Torleza.Modules.Shared.Repositories;
 using Torleza.Modules.SLS.DataModels.PriceNoteItem;
 using Torleza.Modules.SLS.DTOs.PriceNoteItem;

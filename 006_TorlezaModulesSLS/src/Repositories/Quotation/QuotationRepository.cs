@@ -4,7 +4,6 @@ using Torleza.Modules.SLS.DataModels.Invoice;
 using Torleza.Modules.SLS.DataModels.Quotation;
 using Torleza.Modules.SLS.Models.Quotation;
 using Torleza.Modules.SLS.Services.Invoice;
-using Torleza.Modules.SLS.Services.Tools;
 using Dapper;
 using System.Data;
 
@@ -156,7 +155,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         // Item resolution order: an existing positive ItemRef is kept, then this
                         // lookup runs, then the item code is tried, and the edit fails if no item
                         // is found.
-                        if (item.ItemRef == null || item.ItemRef<=0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID", new { ItemID = item.ItemRef }, transaction: transaction); }
+                        if (item.ItemRef == null || item.ItemRef<=0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID", new { ItemID = item.ItemRef }, transaction: transaction); }
                         if (item.ItemRef == null || item.ItemRef<=0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE Code = @Code", new { Code = item.ItemCode }, transaction: transaction); }
                         if (item.ItemRef == null || item.ItemRef<=0) { throw new Exception("کالا / خدمات یافت نشد"); }
                         // Placeholder texts such as "string" or "null", in the exact casings
@@ -353,7 +352,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         if (item.SecondaryQuantity <= 0) { item.SecondaryQuantity = null; }
                         // Same item resolution and normalisation as in the edit branch. The two
                         // loops must be kept identical.
-                        if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID", new { ItemID = item.ItemRef }, transaction: transaction); }
+                        if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID", new { ItemID = item.ItemRef }, transaction: transaction); }
                         if (item.ItemRef == null || item.ItemRef <= 0) { item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>("SELECT ItemID FROM INV.Item WHERE Code = @Code", new { Code = item.ItemCode }, transaction: transaction); }
                         if (item.ItemRef == null || item.ItemRef <= 0) { throw new Exception("کالا / خدمات یافت نشد"); }
                         switch (item.Description)

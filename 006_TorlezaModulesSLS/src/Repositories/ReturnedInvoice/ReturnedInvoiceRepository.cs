@@ -116,7 +116,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     // is lost.
                     await connection.ExecuteAsync(
                         "DELETE FROM SLS.ReturnedInvoiceItem Where ReturnedInvoiceRef = @ReturnedInvoiceRef",
-                        new { ReturnedInvoiceRef = Invoice.ReturnedInvoiceId },
+                        new { ReturnedInvoiceRef = edit_Invoice.ReturnedInvoiceID },
                         transaction);
 
                     foreach (var item in items)
@@ -137,7 +137,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                         if (item.ItemRef == null || item.ItemRef <= 0)
                         {
                             item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>(
-                            "SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID",
+                            "SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID",
                             new { ItemID = item.ItemRef },
                             transaction);
                         }
@@ -237,7 +237,8 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 "SLS.Invoice",
                 Invoice.Number,
                 Invoice.FiscalYearRef ?? 1,
-                Invoice.SaleTypeRef
+                Invoice.SaleTypeRef,
+                null
             );
 
             // The customer is resolved in a fixed order: accounting DL code, then phone, then
@@ -337,7 +338,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 CustomerRealName_En = Invoice.CustomerRealName,
                 LastModificationDate = DateTime.Now,
                 LastModifier = Invoice.Creator ?? 1,
-                NetPriceInBaseCurrency = (Invoice.Price + Invoice.Tax + Invoice.Duty + Invoice.Addition - Invoice.Discount) ?? 0,
+                NetPriceInBaseCurrency = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0),
                 PartyAddressRef = Invoice.PartyAddressRef,
                 Version = 1,
                 Description = Invoice.Description ?? "",
@@ -347,7 +348,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 SignatureRef = null,
                 Guid = null,
                 QuotationRef = Invoice.QuotationRef ?? null,
-                NetPrice = (Invoice.Price + Invoice.Tax + Invoice.Duty + Invoice.Addition - Invoice.Discount) ?? 0
+                NetPrice = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0)
 
             };
             const string sql = @"INSERT INTO [SLS].[ReturnedInvoice] ([ReturnedInvoiceId] ,[QuotationRef] ,[CustomerPartyRef] ,[CustomerRealName] ,[CustomerRealName_En] ,[SaleTypeRef] ,[PartyAddressRef] ,[Number] ,[Date] ,[CurrencyRef] ,[SLRef] ,[Price] ,[PriceInBaseCurrency] ,[Discount] ,[DiscountInBaseCurrency] ,[Addition] ,[AdditionInBaseCurrency] ,[Tax] ,[TaxInBaseCurrency] ,[Duty] ,[DutyInBaseCurrency] ,[AdditionFactor_VatEffective] ,[AdditionFactorInBaseCurrency_VatEffective] ,[AdditionFactor_VatIneffective] ,[AdditionFactorInBaseCurrency_VatIneffective] ,[NetPriceInBaseCurrency] ,[Rate] ,[Version] ,[Creator] ,[CreationDate] ,[LastModifier] ,[LastModificationDate] ,[FiscalYearRef] ,[VoucherRef] ,[PaymentHeaderRef] ,[Guid] ,[Description] ,[TaxPayerBillIssueDateTime] ,[SignatureRef]) VALUES (@ReturnedInvoiceId ,@QuotationRef ,@CustomerPartyRef ,@CustomerRealName ,@CustomerRealName_En ,@SaleTypeRef ,@PartyAddressRef ,@Number ,@Date ,@CurrencyRef ,@SLRef ,@Price ,@PriceInBaseCurrency ,@Discount ,@DiscountInBaseCurrency ,@Addition ,@AdditionInBaseCurrency ,@Tax ,@TaxInBaseCurrency ,@Duty ,@DutyInBaseCurrency ,@AdditionFactor_VatEffective ,@AdditionFactorInBaseCurrency_VatEffective ,@AdditionFactor_VatIneffective ,@AdditionFactorInBaseCurrency_VatIneffective ,@NetPriceInBaseCurrency ,@Rate ,@Version ,@Creator ,@CreationDate ,@LastModifier ,@LastModificationDate ,@FiscalYearRef ,@VoucherRef ,@PaymentHeaderRef ,@Guid ,@Description ,@TaxPayerBillIssueDateTime ,@SignatureRef)";
@@ -374,7 +375,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 if (item.ItemRef == null || item.ItemRef <= 0)
                 {
                     item.ItemRef = await connection.QueryFirstOrDefaultAsync<int?>(
-                    "SELECT ItemID FROM INV.Item WHERE ItemRef = @ItemID",
+                    "SELECT ItemID FROM INV.Item WHERE ItemID = @ItemID",
                     new { ItemID = item.ItemRef },
                     transaction);
                 }
@@ -392,7 +393,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 }
 
                 int newInvoicerItemID = await _idGenerationRepository.GetNextIdAsync(
-                        "SLS.InvoiceItem",
+                        "SLS.ReturnedInvoiceItem",
                         connection,
                         transaction);
 

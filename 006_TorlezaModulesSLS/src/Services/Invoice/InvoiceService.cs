@@ -93,7 +93,7 @@ namespace Torleza.Modules.SLS.Services.Invoice
                 Invoice.AdditionInBaseCurrency = Invoice.Addition;
 
             if (Invoice.SLRef is null or <= 0)
-                Invoice.SLRef = Invoice.SLRef;
+                Invoice.SLRef = d.SLRef;
         }
     }
 }

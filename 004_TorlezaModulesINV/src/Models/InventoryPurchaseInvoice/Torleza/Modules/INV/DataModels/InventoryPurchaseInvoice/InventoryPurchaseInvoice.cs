@@ -1,5 +1,3 @@
-using Torleza.Modules.INV.Models.InventoryPurchaseInvoiceItem;
-
 namespace Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice
 {
     /// <summary>

@@ -1,9 +1,9 @@
-namespace Torleza.Modules.SLS.DTOs.PriceNoteItem
+namespace Torleza.Modules.SLS.DataModels.PriceNoteItem
 {
     /// <summary>
     /// Filter and field set for one price list item; nullable members are optional on the row.
     /// </summary>
-    public class PriceNoteItemRequest
+    public class DataModelsPriceNoteItem
     {
         public int PriceNoteItemID { get; set; }
         public int PriceNoteRef { get; set; }

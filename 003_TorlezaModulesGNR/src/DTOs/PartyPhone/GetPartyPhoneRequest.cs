@@ -1,0 +1,13 @@
+namespace Torleza.Modules.GNR.DTOs.PartyPhone
+{
+    public class GetPartyPhoneRequest
+    {
+        public int? PartyPhoneId { get; set; }
+        public int? PartyRef { get; set; }
+        public string? Search { get; set; }
+        public string? SortBy { get; set; }
+        public bool SortDesc { get; set; } = true;
+        public long? Take { get; set; }
+        public long? Skip { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torleza.Modules.GNR.DataModels.PartyAddress
+{
+    public class DataModelsDeletePartyAddress
+    {
+        public int? PartyAddressId { get; set; }
+    }
+}

@@ -1,0 +1,60 @@
+using Dapper;
+using Torleza.Modules.GNR.DataModels.Location;
+using Torleza.Modules.GNR.DTOs.Location;
+using Torleza.Modules.Shared;
+using Torleza.Modules.Shared.Utilities;
+using System.Data;
+
+namespace Torleza.Modules.GNR.Repositories.Location
+{
+    public class LocationRepository : ILocationRepository
+    {
+        private readonly IDbConnectionFactory _dbConnectionFactory;
+
+        public LocationRepository(IDbConnectionFactory dbConnectionFactory)
+        {
+            _dbConnectionFactory = dbConnectionFactory;
+        }
+
+        public async Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest Location)
+        {
+            using var connection = _dbConnectionFactory.CreateConnection();
+            if (connection.State != ConnectionState.Open)
+                connection.Open();
+
+            var AQuery = "SELECT * " +
+                         "FROM GNR.Location " +
+                         "WHERE LocationId > 0";
+
+            if (Location.LocationId is > 0)
+                AQuery += " AND LocationId = @LocationId";
+            else if (!string.IsNullOrWhiteSpace(Location.Search))
+                AQuery += " AND Title LIKE @Search";
+
+            var SortableColumns =
+                new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+                {
+                    ["LocationId"] = "LocationId",
+                    ["Title"] = "Title"
+                };
+
+            var SortColumn = SortableColumns.TryGetValue(Location.SortBy ?? "", out var col)
+                ? col
+                : "LocationId";
+
+            var Direction = Location.SortDesc ? "DESC" : "ASC";
+
+            AQuery += $" ORDER BY {SortColumn} {Direction} OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
+
+            var result = await connection.QueryAsync<DataModelsGetLocation>(AQuery, new
+            {
+                Location.LocationId,
+                Search = $"%{LanguageConvertor.ArabicConvertor(Location.Search)}%",
+                Skip = Location.Skip ?? 0,
+                Take = Location.Take ?? 50
+            });
+
+            return result.ToList();
+        }
+    }
+}

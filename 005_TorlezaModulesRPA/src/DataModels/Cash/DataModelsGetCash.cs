@@ -1,0 +1,6 @@
+namespace Torleza.Modules.RPA.DataModels.Cash
+{
+    public class DataModelsGetCash : DataModelsCreateCash
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torleza.Modules.RPA.DataModels.PaymentDraft
+{
+    public class DataModelsGetPaymentDraft : DataModelsCreatePaymentDraft
+    {
+        public int PaymentHeaderRef { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torleza.Modules.RPA.DataModels.Pos
+{
+    public class DataModelsDeletePos
+    {
+        public int? PosId { get; set; }
+    }
+}

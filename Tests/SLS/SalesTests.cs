@@ -1,0 +1,230 @@
+using System.Net;
+using System.Text.Json;
+using Dapper;
+using Microsoft.Extensions.DependencyInjection;
+using Torleza.Modules.Shared;
+
+namespace Torleza.Tests.SLS
+{
+    // Seeds: customer party 1 (DL code 100001, phone 09121234567, identification code 0012345678, address 1),
+    // items 1 (code 1001) and 2 (code 1002), sale types 1 and 2, price note line 1.
+    public class SalesTests : IClassFixture<ApiFactory>
+    {
+        private readonly ApiFactory _api;
+
+        public SalesTests( ApiFactory api ) => _api = api;
+
+        private async Task<int> Save( string route, object body )
+        {
+            var (status, json) = await _api.PostAsync( route, body );
+            Assert.True( status == HttpStatusCode.OK, json.ToString() );
+            return json.GetProperty( "data" ).GetProperty( "result" ).GetInt32();
+        }
+
+        private async Task<JsonElement> GetOne( string route, object filter )
+        {
+            var (status, json) = await _api.PostAsync( route, filter );
+            Assert.True( status == HttpStatusCode.OK, json.ToString() );
+            return Assert.Single( json.GetProperty( "data" ).GetProperty( "result" ).EnumerateArray() );
+        }
+
+        private static int[] ItemRefs( JsonElement document, string lines ) =>
+            document.GetProperty( lines ).EnumerateArray().Select( l => l.GetProperty( "itemRef" ).GetInt32() ).OrderBy( i => i ).ToArray();
+
+        private T Row<T>( string sql, object? parameters = null )
+        {
+            using var scope = _api.Services.CreateScope();
+            using var connection = scope.ServiceProvider.GetRequiredService<IDbConnectionFactory>().CreateConnection();
+            connection.Open();
+            return connection.QuerySingle<T>( sql, parameters );
+        }
+
+        [Fact]
+        public async Task Invoice_is_saved_read_edited_and_deleted()
+        {
+            var id = await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { customerPartyRef = 1, price = 1300 },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 2, fee = 500, price = 1000 }, new { itemCode = "1002", quantity = 1, fee = 300, price = 300 } }
+            } );
+            var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
+            Assert.True( invoice.GetProperty( "number" ).GetInt32() > 0 );
+            Assert.Equal( new[] { 1, 2 }, ItemRefs( invoice, "invoiceItem" ) );
+
+            Assert.Equal( id, await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { invoiceID = id, customerPartyRef = 1, price = 500 },
+                invoiceItems = new object[] { new { itemCode = "1001", quantity = 5, fee = 100, price = 500 } }
+            } ) );
+            invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
+            Assert.Equal( 500m, invoice.GetProperty( "price" ).GetDecimal() );
+            Assert.Equal( 5m, Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() ).GetProperty( "quantity" ).GetDecimal() );
+
+            Assert.Equal( 1, await Save( "api/v1/Invoice/Delete", new { invoice = new { invoiceId = id } } ) );
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Invoice/Get", new { invoiceId = id } ) ).Status );
+        }
+
+        [Theory]
+        [InlineData( "customerPartyCode", "100001" )]
+        [InlineData( "customerPartyPhone", "09121234567" )]
+        [InlineData( "customerPartyIdentificationCode", "0012345678" )]
+        public async Task Invoice_customer_is_found_by_code_phone_or_identification_code( string field, string value )
+        {
+            var id = await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new Dictionary<string, object> { [field] = value, ["price"] = 100 },
+                invoiceItems = new object[] { new { itemRef = 2, quantity = 1, fee = 100, price = 100 } }
+            } );
+            var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
+            Assert.Equal( 1, invoice.GetProperty( "customerPartyRef" ).GetInt32() );
+            Assert.Equal( 1, invoice.GetProperty( "partyAddressRef" ).GetInt32() );
+        }
+
+        [Fact]
+        public async Task ReturnedInvoice_is_saved_read_edited_by_number_and_deleted()
+        {
+            var id = await Save( "api/v1/ReturnedInvoice/Save", new
+            {
+                returnedInvoice = new { customerPartyPhone = "09121234567", number = 6666, price = 400 },
+                returnedInvoiceItem = new object[] { new { itemCode = "1001", quantity = 1, fee = 100, price = 100 }, new { itemRef = 2, quantity = 1, fee = 300, price = 300 } }
+            } );
+            var returned = await GetOne( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } );
+            Assert.Equal( 1, returned.GetProperty( "customerPartyRef" ).GetInt32() );
+            Assert.Equal( new[] { 1, 2 }, ItemRefs( returned, "returnedInvoiceItem" ) );
+
+            // An id that matches nothing with the return's number: the row found by number is edited and its lines replaced.
+            Assert.Equal( id, await Save( "api/v1/ReturnedInvoice/Save", new
+            {
+                returnedInvoice = new { returnedInvoiceId = 99999, number = 6666, customerPartyRef = 1, price = 900 },
+                returnedInvoiceItem = new object[] { new { itemRef = 2, quantity = 3, fee = 300, price = 900 } }
+            } ) );
+            returned = await GetOne( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } );
+            Assert.Equal( 900m, returned.GetProperty( "price" ).GetDecimal() );
+            Assert.Equal( new[] { 2 }, ItemRefs( returned, "returnedInvoiceItem" ) );
+
+            Assert.Equal( 1, await Save( "api/v1/ReturnedInvoice/Delete", new { returnedInvoiceID = id } ) );
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } ) ).Status );
+        }
+
+        [Fact]
+        public async Task Quotation_is_saved_listed_edited_turned_into_an_invoice_and_deleted()
+        {
+            var id = await Save( "api/v1/Quotation/Save", new
+            {
+                quotation = new { customerPartyCode = "100001", price = 2000, tax = 100 },
+                quotationItems = new object[] { new { itemCode = "1001", quantity = 2, fee = 1000, price = 2000, tax = 100 }, new { itemRef = 2, quantity = 1 } }
+            } );
+            var quotation = await GetOne( "api/v1/Quotation/Get", new { quotationId = id } );
+            Assert.Equal( 2100m, quotation.GetProperty( "netPriceInBaseCurrency" ).GetDecimal() );
+            Assert.Equal( new[] { 1, 2 }, ItemRefs( quotation, "quotationItem" ) );
+
+            Assert.Equal( id, await Save( "api/v1/Quotation/Save", new
+            {
+                quotation = new { quotationID = id, customerPartyRef = 1, price = 500 },
+                quotationItems = new object[] { new { itemRef = 1, quantity = 5, fee = 100, price = 500 } }
+            } ) );
+            Assert.Equal( new[] { 1 }, ItemRefs( await GetOne( "api/v1/Quotation/Get", new { quotationId = id } ), "quotationItem" ) );
+
+            var invoiceId = await Save( "api/v1/Quotation/ToInvoice", new { quotationId = id } );
+            var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId } );
+            Assert.Equal( id, invoice.GetProperty( "quotationRef" ).GetInt32() );
+            Assert.Equal( 5m, Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() ).GetProperty( "quantity" ).GetDecimal() );
+            // A quotation that an invoice was made from stays.
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Quotation/Delete", new { quotation = new { quotationId = id } } ) ).Status );
+
+            var other = await Save( "api/v1/Quotation/Save", new { quotation = new { customerPartyRef = 1 }, quotationItems = new object[] { new { itemRef = 1, quantity = 1 } } } );
+            Assert.Equal( 1, await Save( "api/v1/Quotation/Delete", new { quotation = new { quotationId = other } } ) );
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Quotation/Get", new { quotationId = other } ) ).Status );
+        }
+
+        [Fact]
+        public async Task SaleType_and_PriceNoteItem_are_listed()
+        {
+            var saleType = await GetOne( "api/v1/SaleType/Get", new { saleTypeId = 1 } );
+            Assert.Equal( "1", saleType.GetProperty( "number" ).GetString() );
+            var price = await GetOne( "api/v1/PriceNoteItem/Get", new { priceNoteItemID = 1 } );
+            Assert.Equal( 1000m, price.GetProperty( "fee" ).GetDecimal() );
+        }
+
+        [Theory]
+        [InlineData( "api/v1/Invoice/Save", "{\"invoice\":{\"price\":1},\"invoiceItems\":[{\"itemRef\":1}]}" )]
+        [InlineData( "api/v1/ReturnedInvoice/Save", "{\"returnedInvoice\":{\"customerPartyCode\":\"null\"},\"returnedInvoiceItem\":[{\"itemRef\":1}]}" )]
+        [InlineData( "api/v1/Quotation/Save", "{\"quotation\":{\"customerPartyPhone\":\"\"},\"quotationItems\":[{\"itemRef\":1}]}" )]
+        public async Task A_save_without_customer_is_refused( string route, string body )
+        {
+            var (status, json) = await _api.PostAsync( route, JsonDocument.Parse( body ).RootElement );
+            Assert.Equal( HttpStatusCode.BadRequest, status );
+            Assert.False( json.GetProperty( "success" ).GetBoolean() );
+        }
+
+        [Theory]
+        [InlineData( "{\"invoice\":{\"customerPartyCode\":\"no-such-code\"},\"invoiceItems\":[{\"itemRef\":1}]}" )]
+        [InlineData( "{\"invoice\":{\"customerPartyRef\":1},\"invoiceItems\":[{\"itemCode\":\"no-such-item\"}]}" )]
+        public async Task An_unknown_customer_or_item_saves_nothing( string body )
+        {
+            var before = Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.Invoice'" );
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Invoice/Save", JsonDocument.Parse( body ).RootElement ) ).Status );
+            Assert.Equal( before, Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.Invoice'" ) );
+        }
+
+        [Fact]
+        public async Task Numbers_run_per_sale_type_and_a_given_number_is_kept()
+        {
+            object Body( int saleTypeRef, int? number = null ) => new
+            {
+                invoice = new { customerPartyRef = 1, saleTypeRef, number },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 1 } }
+            };
+            async Task<int> Number( object body ) => ( await GetOne( "api/v1/Invoice/Get", new { invoiceId = await Save( "api/v1/Invoice/Save", body ) } ) ).GetProperty( "number" ).GetInt32();
+
+            var first = await Number( Body( 1 ) );
+            Assert.Equal( first + 1, await Number( Body( 1 ) ) );
+            Assert.Equal( 1, await Number( Body( 2 ) ) );
+            Assert.Equal( 2, await Number( Body( 2 ) ) );
+            Assert.Equal( 7000, await Number( Body( 1, 7000 ) ) );
+        }
+
+        [Fact]
+        public async Task Invoice_takes_configured_defaults_and_counts_omitted_amounts_as_zero()
+        {
+            var id = await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { customerPartyRef = 1, price = 1000, tax = 90 },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 1 } }
+            } );
+            var row = Row<(int SLRef, decimal Net, int FiscalYearRef, int SaleTypeRef, int CurrencyRef, int Creator)>(
+                "SELECT SLRef, NetPriceInBaseCurrency, FiscalYearRef, SaleTypeRef, CurrencyRef, Creator FROM SLS.Invoice WHERE InvoiceId = @id", new { id } );
+            Assert.Equal( (1, 1090m, 1, 1, 1, 1), row );
+        }
+
+        [Fact]
+        public async Task Invoice_edited_by_number_replaces_its_own_lines()
+        {
+            var id = await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { customerPartyRef = 1, number = 5555 },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 1 }, new { itemRef = 2, quantity = 1 } }
+            } );
+            Assert.Equal( id, await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { invoiceID = 99999, number = 5555, customerPartyRef = 1 },
+                invoiceItems = new object[] { new { itemCode = "1002", quantity = 4 } }
+            } ) );
+            Assert.Equal( new[] { 2 }, ItemRefs( await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } ), "invoiceItem" ) );
+        }
+
+        [Fact]
+        public async Task Returned_invoice_lines_draw_ids_from_their_own_counter()
+        {
+            var invoiceItems = Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.InvoiceItem'" );
+            var id = await Save( "api/v1/ReturnedInvoice/Save", new
+            {
+                returnedInvoice = new { customerPartyRef = 1 },
+                returnedInvoiceItem = new object[] { new { itemRef = 1, quantity = 1 } }
+            } );
+            Assert.Equal( invoiceItems, Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.InvoiceItem'" ) );
+            var line = Assert.Single( ( await GetOne( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } ) ).GetProperty( "returnedInvoiceItem" ).EnumerateArray() );
+            Assert.True( line.GetProperty( "returnedInvoiceItemID" ).GetInt32() <= Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.ReturnedInvoiceItem'" ) );
+        }
+    }
+}
