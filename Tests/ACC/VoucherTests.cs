@@ -18,7 +18,7 @@ namespace Torleza.Tests.ACC
         public async Task A_voucher_is_saved_read_back_updated_and_deleted()
         {
             var (status, body) = await api.PostAsync( "api/v1/Voucher/Save",
-                new { voucher = new { description = "سند فروش", voucherItems = new[] { Line( 1, 500, null ), Line( 3, null, 500 ) } } } );
+                new { voucher = new { description = "سند فروش", voucherItems = new[] { Line( 1, 1250.5m, 0 ), Line( 3, 0, 1250.5m ) } } } );
             Assert.Equal( HttpStatusCode.OK, status );
             var id = body.GetProperty( "data" ).GetProperty( "id" ).GetInt32();
 

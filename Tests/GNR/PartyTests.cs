@@ -1,4 +1,6 @@
 using System.Net;
+using Torleza.Modules.GNR.DTOs.PartyAddress;
+using Torleza.Modules.GNR.Services.PartyAddress;
 
 namespace Torleza.Tests.GNR
 {
@@ -55,6 +57,9 @@ namespace Torleza.Tests.GNR
             Assert.Equal( ("كريمي", "رضا كريمي", 1), (Text( party, "lastName" ), Text( party, "title" ), party.GetProperty( "type" ).GetInt32()) );
             Assert.Equal( ("09121110003", "ميدان امام شماره ۵", "8731"), (Text( party, "phone" ), Text( party, "address" ), Text( party, "zipCode" )) );
             Assert.Equal( ("كاشان", "اصفهان"), (Text( party, "cityTitle" ), Text( party, "provinceTitle" )) );
+            using var scope = api.Services.CreateScope();
+            var address = await scope.ServiceProvider.GetRequiredService<IPartyAddressService>().GetPartyAddressAsync( new GetPartyAddressRequest { PartyRef = id } );
+            Assert.Equal( "ميدان امام شماره ۵", Assert.Single( address ).Adress_En );
         }
 
         [Fact]

@@ -22,16 +22,16 @@ namespace Torleza.Tests.INV
         public async Task A_delivery_with_two_lines_is_numbered_read_back_and_deleted_by_id_and_by_number()
         {
             object Delivery( string description ) => new { inventoryDelivery = new { stockRef = 1, receiverDLRef = 1, type = 1, description,
-                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 2m, price = 500m }, new { itemRef = 2, quantity = 3m, price = 900m } } } };
+                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 7m, price = 500m }, new { itemRef = 2, quantity = 1.5m, price = 900m } } } };
             var id = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله یکم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
             var second = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله دوم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
 
             var delivery = await Single( "InventoryDelivery", "inventoryDelivery", new { inventoryDeliveryID = id, take = 10, skip = 0 } );
             Assert.Equal( ("حواله یکم", 1, 1, "1001"), (delivery.GetProperty( "description" ).GetString(), delivery.GetProperty( "stockRef" ).GetInt32(),
                 delivery.GetProperty( "receiverDLRef" ).GetInt32(), delivery.GetProperty( "inventoryDeliveryItem" )[0].GetProperty( "itemCode" ).GetString()) );
-            Assert.Equal( new[] { 2m, 3m }, Column( delivery, "inventoryDeliveryItem", "quantity" ) );
+            Assert.Equal( new[] { 7m, 1.5m }, Column( delivery, "inventoryDeliveryItem", "quantity" ) );
             Assert.Equal( new[] { 500m, 900m }, Column( delivery, "inventoryDeliveryItem", "price" ) );
-            Assert.Equal( new[] { 2m, 3m }, Column( delivery, "inventoryDeliveryItem", "remainingQuantity" ) );
+            Assert.Equal( new[] { 7m, 1.5m }, Column( delivery, "inventoryDeliveryItem", "remainingQuantity" ) );
             var number = delivery.GetProperty( "number" ).GetInt32();
             Assert.Equal( second, ( await Single( "InventoryDelivery", "inventoryDelivery", new { number = number + 1, take = 10, skip = 0 } ) ).GetProperty( "inventoryDeliveryID" ).GetInt32() );
 
@@ -50,7 +50,7 @@ namespace Torleza.Tests.INV
             var id = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
             var second = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
 
-            var receipt = await Single( "InventoryReceipt", "inventoryReceipt", new { inventoryReceiptID = id, take = 10, skip = 0 } );
+            var receipt = await Single( "InventoryReceipt", "inventoryReceipt", new { inventoryReceiptID = id, sortBy = "Number", take = 10, skip = 0 } );
             Assert.Equal( ("رسید", 1, JsonValueKind.Null), (receipt.GetProperty( "description" ).GetString(), receipt.GetProperty( "delivererDLRef" ).GetInt32(),
                 receipt.GetProperty( "accountingVoucherRef" ).ValueKind) );
             Assert.Equal( new[] { 4m, 5m }, Column( receipt, "inventoryReceiptItem", "quantity" ) );

@@ -4,9 +4,9 @@ namespace Torleza.Tests.RPA
 {
     public class BankAccountTests( ApiFactory api ) : IClassFixture<ApiFactory>
     {
-        private static object Account( string? accountNo ) => new
+        private static object Account( string? accountNo, decimal rate = 0 ) => new
         {
-            bankBranchRef = 1, accountNo, accountTypeRef = 1, dlRef = 1, currencyRef = 1, rate = 0, firstAmount = 1000,
+            bankBranchRef = 1, accountNo, accountTypeRef = 1, dlRef = 1, currencyRef = 1, rate, firstAmount = 1000,
             firstDate = "2026-04-01", balance = 1000, showBankFeeSeparately = true, owner = "شرکت نمونه"
         };
 
@@ -29,6 +29,9 @@ namespace Torleza.Tests.RPA
             Assert.Equal( 0, account.GetProperty( "blockedAmount" ).GetDecimal() );
             Assert.Equal( 1, account.GetProperty( "creator" ).GetInt32() );
             Assert.Equal( 1, account.GetProperty( "version" ).GetInt32() );
+            await api.PostAsync( "api/v1/BankAccount/Save", new { bankAccount = Account( "0101-77", 42000.5m ) } );
+            ( status, body ) = await api.PostAsync( "api/v1/BankAccount/Get", new { take = 10, skip = 0 } );
+            Assert.Equal( new[] { 1m, 42000.5m }, body.GetProperty( "data" ).GetProperty( "result" ).EnumerateArray().Select( a => a.GetProperty( "rate" ).GetDecimal() ) );
 
             ( status, _ ) = await api.PostAsync( "api/v1/BankAccount/Update", new { bankAccount = new { bankAccountId = id, accountNo = "0101-66", balance = 250 } } );
             Assert.Equal( HttpStatusCode.OK, status );

@@ -44,12 +44,13 @@ namespace Torleza.Tests.SLS
         {
             var id = await Save( "api/v1/Invoice/Save", new
             {
-                invoice = new { customerPartyRef = 1, price = 1300 },
-                invoiceItems = new object[] { new { itemRef = 1, quantity = 2, fee = 500, price = 1000 }, new { itemCode = "1002", quantity = 1, fee = 300, price = 300 } }
+                invoice = new { customerPartyRef = 1, price = 1550 },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 2.5, fee = 500, price = 1250 }, new { itemCode = "1002", quantity = 1, fee = 300, price = 300 } }
             } );
             var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
             Assert.True( invoice.GetProperty( "number" ).GetInt32() > 0 );
             Assert.Equal( new[] { 1, 2 }, ItemRefs( invoice, "invoiceItem" ) );
+            Assert.Equal( new[] { (1, 2.5m), (2, 1m) }, invoice.GetProperty( "invoiceItem" ).EnumerateArray().Select( l => (l.GetProperty( "rowID" ).GetInt32(), l.GetProperty( "quantity" ).GetDecimal()) ) );
 
             Assert.Equal( id, await Save( "api/v1/Invoice/Save", new
             {
@@ -126,8 +127,8 @@ namespace Torleza.Tests.SLS
             Assert.Equal( new[] { 1 }, ItemRefs( await GetOne( "api/v1/Quotation/Get", new { quotationId = id } ), "quotationItem" ) );
 
             var invoiceId = await Save( "api/v1/Quotation/ToInvoice", new { quotationId = id } );
-            var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId } );
-            Assert.Equal( id, invoice.GetProperty( "quotationRef" ).GetInt32() );
+            var invoice = await GetOne( "api/v1/Invoice/Get", new { quotationId = id } );
+            Assert.Equal( (invoiceId, id), (invoice.GetProperty( "invoiceID" ).GetInt32(), invoice.GetProperty( "quotationRef" ).GetInt32()) );
             Assert.Equal( 5m, Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() ).GetProperty( "quantity" ).GetDecimal() );
             // A quotation that an invoice was made from stays.
             Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Quotation/Delete", new { quotation = new { quotationId = id } } ) ).Status );

@@ -1,9 +1,10 @@
 // Stand-in for SQL Server, which can't run on this machine: SQLite database files in one folder, one file per
 // schema (FMK, ACC, GNR, INV, RPA, SLS) attached under the schema's name, and the T-SQL that the parts use and
-// SQLite lacks rewritten before it runs. Not a SQL Server; only what the parts' SQL needs.
+// SQLite lacks rewritten before it runs; decimals read back as decimals. Not a SQL Server; only what the parts' SQL needs.
 using System.Data;
 using System.Data.Common;
 using System.Text.RegularExpressions;
+using Dapper;
 using Microsoft.Data.Sqlite;
 using Torleza.Modules.Shared;
 
@@ -14,6 +15,9 @@ namespace Torleza.Stubs.SqlServer
         public static readonly string[] Schemas = { "FMK", "ACC", "GNR", "INV", "RPA", "SLS" };
         private static readonly object Gate = new();
         private readonly string _folder;
+
+        // SQL Server answers a DECIMAL column as decimal; SQLite answers 7 as an integer and 1.5 as a real, row by row.
+        static SqlServerStandIn() => SqlMapper.AddTypeHandler( new DecimalHandler() );
 
         public SqlServerStandIn( string folder )
         {
@@ -31,6 +35,13 @@ namespace Torleza.Stubs.SqlServer
         }
 
         public IDbConnection CreateConnection() => new StandInConnection( _folder );
+    }
+
+    public class DecimalHandler : SqlMapper.TypeHandler<decimal>
+    {
+        public override decimal Parse( object value ) => Convert.ToDecimal( value );
+
+        public override void SetValue( IDbDataParameter parameter, decimal value ) => parameter.Value = value;
     }
 
     public class StandInConnection : SqliteConnection
@@ -80,6 +91,9 @@ namespace Torleza.Stubs.SqlServer
         };
 
         private static readonly Regex Top = new( @"\bSELECT(\s+DISTINCT)?\s+TOP\s*\(?\s*(\d+|@\w+)\s*\)?", RegexOptions.IgnoreCase );
+        private static readonly Regex OrderBy = new( @"(?<=\bORDER\s+BY\s+(?:[\w.\[\]]+(?:\s+(?:ASC|DESC))?\s*,\s*)*)(?<![\w.\[])\[?(\w+)\]?(?![\w.(\]])", RegexOptions.IgnoreCase );
+        private static readonly Regex Select = new( @"\G(?<!\w)SELECT\b", RegexOptions.IgnoreCase );
+        private static readonly Regex From = new( @"\G(?<!\w)FROM\b", RegexOptions.IgnoreCase );
         private static readonly Regex Parameter = new( @"(?<![@\w])@(\w+)" );
         private string? _rewritten;
 
@@ -100,7 +114,34 @@ namespace Torleza.Stubs.SqlServer
                 }
                 sql = sql[..top.Index] + "SELECT" + top.Groups[1].Value + " " + sql[( top.Index + top.Length )..end] + " LIMIT " + top.Groups[2].Value + " " + sql[end..];
             }
-            return sql;
+            return OrderBy.Replace( sql, m => SelectListColumn( sql, m.Index, m.Groups[1].Value ) ?? m.Value );
+        }
+
+        // SQL Server binds a bare ORDER BY name to the select-list column of that name, where SQLite finds it ambiguous
+        // when a joined table has it too: the name becomes that column's qualified name.
+        private static string? SelectListColumn( string sql, int orderBy, string name )
+        {
+            var start = -1;
+            for ( int i = orderBy - 1, depth = 0; i >= 0 && depth >= 0 && start < 0; i-- )
+            {
+                if ( sql[i] == ')' ) depth++;
+                else if ( sql[i] == '(' ) depth--;
+                else if ( depth == 0 && Select.IsMatch( sql, i ) ) start = i + 6;
+            }
+            var items = new List<string>();
+            for ( int i = start, depth = 0, from = start; start >= 0 && i < orderBy; i++ )
+            {
+                if ( sql[i] == '(' ) depth++;
+                else if ( sql[i] == ')' ) depth--;
+                else if ( depth > 0 ) continue;
+                else if ( sql[i] == ',' || From.IsMatch( sql, i ) )
+                {
+                    items.Add( sql[from..i].Trim() );
+                    if ( sql[i] != ',' ) break;
+                    from = i + 1;
+                }
+            }
+            return items.FirstOrDefault( item => Regex.IsMatch( item, $@"^(?:\[?\w+\]?\.)+\[?{name}\]?$", RegexOptions.IgnoreCase ) );
         }
 
         private void Prepare()

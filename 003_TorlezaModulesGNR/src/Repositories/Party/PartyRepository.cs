@@ -700,7 +700,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     if (party.Address != null || party.LocationRef != null)
                     {
-                        var update_party_address = "UPDATE [GNR].[PartyAddress] SET Address = @Address ,LocationRef = @LocationRef ,ZipCode = @ZipCode WHERE PartyRef = @PartyRef AND IsMain = 1";
+                        var update_party_address = "UPDATE [GNR].[PartyAddress] SET Address = @Address ,Adress_En = @Address ,LocationRef = @LocationRef ,ZipCode = @ZipCode WHERE PartyRef = @PartyRef AND IsMain = 1";
 
                         await connection.ExecuteScalarAsync<int?>(update_party_address, new DynamicParameters(new DataModelsGetPartyAddress()
                         {

@@ -3,8 +3,6 @@ using System;
 namespace Torleza.Modules.SLS.DataModels.Invoice
 {
     /// <summary>
-    /// Invoice header payload. Every member is nullable, so omitted fields bind as null, while the
-    /// stored Invoice model uses non-nullable defaults.
     /// Input shape for an invoice header. The controller's Save accepts it when CustomerPartyRef is
     /// positive or one of the code, phone or identification code strings is set.
     /// </summary>
@@ -24,7 +22,7 @@ namespace Torleza.Modules.SLS.DataModels.Invoice
         public DateTime? Date { get; set; }
         public int? CurrencyRef { get; set; }
         /// <summary>
-        /// Carried as is; nothing shown reads it.
+        /// When not set, the service takes the SL of the configured defaults.
         /// </summary>
         public int? SLRef { get; set; }
         public int? DeliveryLocationRef { get; set; }

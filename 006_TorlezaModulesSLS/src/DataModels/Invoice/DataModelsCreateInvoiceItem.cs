@@ -1,10 +1,9 @@
 namespace Torleza.Modules.SLS.DataModels.Invoice
 {
     /// <summary>
-    /// Invoice line payload. InvoiceRef names its header, and all members are nullable, so new
-    /// lines may omit ids.
-    /// Input shape for one invoice line. It carries no invoice key, so the header and lines go to
-    /// the service together.
+    /// Input shape for one invoice line, sent to the service together with its header. All members
+    /// are nullable, so new lines may omit ids; InvoiceRef is not read, as the line is stored under
+    /// that header.
     /// </summary>
     public class DataModelsCreateInvoiceItem
     {

@@ -1,8 +1,8 @@
 namespace Torleza.Modules.SLS.DataModels.Invoice
 {
     /// <summary>
-    /// Number and InvoiceId are both nullable, so either may be omitted.
-    /// Delete key. Save needs InvoiceId or Number to be positive, and InvoiceId is checked first.
+    /// Delete key. Both are nullable; Delete needs InvoiceId or Number to be positive, and InvoiceId
+    /// is checked first.
     /// </summary>
     public class DataModelsDeleteInvoice
     {

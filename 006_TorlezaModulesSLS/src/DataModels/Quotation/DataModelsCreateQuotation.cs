@@ -3,8 +3,6 @@ using System;
 namespace Torleza.Modules.SLS.DataModels.Quotation
 {
     /// <summary>
-    /// Quotation header payload. All members are nullable, so fields left out of the request bind
-    /// as null, not as default values.
     /// Input shape for a quotation header. Every key is nullable, so a caller may identify the
     /// customer by ref, code, phone or identification code.
     /// </summary>

@@ -1,10 +1,9 @@
 namespace Torleza.Modules.SLS.DataModels.Quotation
 {
     /// <summary>
-    /// Quotation line payload. QuotationRef names the parent header; it and QuotationItemID are
-    /// nullable, so a new line may omit them.
-    /// Input shape for one quotation line. It carries no quotation key, so the owning quotation is
-    /// supplied separately.
+    /// Input shape for one quotation line, sent to the service together with its header.
+    /// QuotationItemID and QuotationRef are nullable, so a new line may omit them; QuotationRef is
+    /// not read, as the line is stored under that header.
     /// </summary>
     public class DataModelsCreateQuotationItem
     {

@@ -44,7 +44,7 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                     try
                     {
                         // Line counter shared by both paths. It starts at 1 and goes up by one per
-                        // line, so three lines get 1, 2 and 3 on the item objects passed in.
+                        // line, so three lines sent without a RowID are stored as 1, 2 and 3.
                         var row = 1;
                         if (Invoice.InvoiceID > 0)
                         {
@@ -207,7 +207,7 @@ WHERE InvoiceID = @InvoiceID";
                                         Tax = item.Tax,
                                         Discount = item.Discount ?? 0,
                                         Duty = item.Duty,
-                                        RowID = item.RowID ?? 1,
+                                        RowID = item.RowID ?? row,
                                         CustomerDiscount = item.CustomerDiscount ?? 0,
                                         CustomerDiscountRate = item.CustomerDiscountRate ?? 0,
                                         Description = item.Description ?? "",
@@ -237,10 +237,6 @@ WHERE InvoiceID = @InvoiceID";
                                         InvoiceRef = edit_Invoice.InvoiceID ?? 0,
                                     };
 
-
-                                    // Numbering on the item objects happens after invoiceItem is
-                                    // built, so the RowID written for this line is the one taken
-                                    // from item.RowID above.
                                     item.RowID = row;
                                     row += 1;
 
@@ -640,7 +636,7 @@ WHERE InvoiceID = @InvoiceID";
                                 Tax = item.Tax,
                                 Discount = item.Discount ?? 0,
                                 Duty = item.Duty,
-                                RowID = item.RowID ?? 1,
+                                RowID = item.RowID ?? row,
                                 CustomerDiscount = item.CustomerDiscount ?? 0,
                                 CustomerDiscountRate = item.CustomerDiscountRate ?? 0,
                                 Description = item.Description ?? "",
@@ -896,6 +892,10 @@ WHERE InvoiceID = @InvoiceID";
                         {
                             conditions.Add("InvoiceID = @InvoiceID");
                         }
+                        if (Invoice.QuotationId > 0)
+                        {
+                            conditions.Add("QuotationRef = @QuotationId");
+                        }
 
                         if (conditions.Any())
                         {
@@ -925,6 +925,7 @@ WHERE InvoiceID = @InvoiceID";
                         var InvoiceList = await connection.QueryAsync<DataModelsGetInvoice>(sql, new
                         {
                             Invoice.InvoiceId,
+                            Invoice.QuotationId,
                             Invoice.Number,
                             CustomerPartyRef = Invoice.CustomerPattyRef,
                             Invoice.CustomerPartyCode,

@@ -194,7 +194,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                             Tax = item.Tax,
                             Discount = item.Discount,
                             Duty = item.Duty,
-                            RowID = item.RowID ?? 1,
+                            RowID = item.RowID ?? row,
                             CustomerDiscount = item.CustomerDiscount ?? 0,
                             CustomerDiscountRate = item.CustomerDiscountRate ?? 0,
                             Description = item.Description ?? "",
@@ -227,8 +227,6 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                             QuotationItemID = newItemId,
                             QuotationRef = edit_quotation.QuotationID,
                         };
-                        // The counter is written to the caller's item after itemModel was built.
-                        // The stored RowID is therefore the caller's RowID, or 1 when it is null.
                         item.RowID = row++;
                         string insert_item = "INSERT INTO SLS.QuotationItem (QuotationItemID, QuotationRef, RowID, ItemRef, TracingRef, StockRef, Quantity, SecondaryQuantity, Fee, Price, PriceInBaseCurrency, Discount, DiscountInBaseCurrency, PriceInfoDiscountRate, PriceInfoPriceDiscount, PriceInfoPercentDiscount, AggregateAmountDiscountRate, AggregateAmountPriceDiscount, AggregateAmountPercentDiscount, CustomerDiscount, CustomerDiscountRate, Addition, AdditionInBaseCurrency, Tax, TaxInBaseCurrency, Duty, DutyInBaseCurrency, AdditionFactor_VatEffective, AdditionFactorInBaseCurrency_VatEffective, AdditionFactor_VatIneffective, AdditionFactorInBaseCurrency_VatIneffective, NetPriceInBaseCurrency, Rate, UsedQuantity, Description, Description_En, DiscountQuotationItemRef, ProductPackRef, ProductPackQuantity, IsAggregateDiscountInvoiceItem, IsReadyForProductOrder ) VALUES (@QuotationItemID, @QuotationRef, @RowID, @ItemRef, @TracingRef, @StockRef, @Quantity, @SecondaryQuantity, @Fee, @Price, @PriceInBaseCurrency, @Discount, @DiscountInBaseCurrency, @PriceInfoDiscountRate, @PriceInfoPriceDiscount, @PriceInfoPercentDiscount, @AggregateAmountDiscountRate, @AggregateAmountPriceDiscount, @AggregateAmountPercentDiscount, @CustomerDiscount, @CustomerDiscountRate, @Addition, @AdditionInBaseCurrency, @Tax, @TaxInBaseCurrency, @Duty, @DutyInBaseCurrency, @AdditionFactor_VatEffective, @AdditionFactorInBaseCurrency_VatEffective, @AdditionFactor_VatIneffective, @AdditionFactorInBaseCurrency_VatIneffective, @NetPriceInBaseCurrency, @Rate, @UsedQuantity, @Description, @Description_En, @DiscountQuotationItemRef, @ProductPackRef, @ProductPackQuantity, @IsAggregateDiscountInvoiceItem, @IsReadyForProductOrder )";
                         await connection.ExecuteAsync(
@@ -384,7 +382,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                             Tax = item.Tax,
                             Discount = item.Discount,
                             Duty = item.Duty,
-                            RowID = item.RowID ?? 1,
+                            RowID = item.RowID ?? row,
                             CustomerDiscount = item.CustomerDiscount ?? 0,
                             CustomerDiscountRate = item.CustomerDiscountRate ?? 0,
                             Description = item.Description ?? "",
