@@ -4,8 +4,8 @@ namespace Torleza.Tests.ACC
 {
     public class VoucherTests( ApiFactory api ) : IClassFixture<ApiFactory>
     {
-        private static object Line( int sl, decimal? debit, decimal? credit ) =>
-            new { accountSLRef = sl, debit, credit, issuerEntityRef = 1, issuerEntityName = "Sales", description = "فروش" };
+        private static object Line( int sl, decimal? debit, decimal? credit, string issuerEntityName = "Sales" ) =>
+            new { accountSLRef = sl, debit, credit, issuerEntityRef = 1, issuerEntityName, description = "فروش" };
 
         private async Task<JsonElement> Get( int voucherId )
         {
@@ -18,13 +18,14 @@ namespace Torleza.Tests.ACC
         public async Task A_voucher_is_saved_read_back_updated_and_deleted()
         {
             var (status, body) = await api.PostAsync( "api/v1/Voucher/Save",
-                new { voucher = new { description = "سند فروش", voucherItems = new[] { Line( 1, 1250.5m, 0 ), Line( 3, 0, 1250.5m ) } } } );
+                new { voucher = new { description = "سند فروش", voucherItems = new[] { Line( 1, 1250.5m, 0 ), Line( 3, 0, 1250.5m, "ReceiptChequeBanking" ) } } } );
             Assert.Equal( HttpStatusCode.OK, status );
             var id = body.GetProperty( "data" ).GetProperty( "id" ).GetInt32();
 
             var voucher = await Get( id );
             Assert.True( voucher.GetProperty( "number" ).GetInt32() > 0 );
             Assert.Equal( new[] { 1, 3 }, voucher.GetProperty( "voucherItems" ).EnumerateArray().Select( i => i.GetProperty( "accountSLRef" ).GetInt32() ) );
+            Assert.StartsWith( "SG.ReceiptAndPayment.ReceiptManagement.Common.dsReceiptChequeBanking,", voucher.GetProperty( "voucherItems" )[1].GetProperty( "issuerEntityName" ).GetString() );
 
             (status, _) = await api.PostAsync( "api/v1/Voucher/Update",
                 new { voucher = new { voucherId = id, number = voucher.GetProperty( "number" ).GetInt32(), description = "اصلاح", voucherItems = new[] { Line( 2, 70, null ) } } } );

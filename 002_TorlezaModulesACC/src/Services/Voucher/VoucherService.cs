@@ -112,11 +112,11 @@ public class VoucherService : IVoucherService
             }
             
             // مدیریت نام موجودیت صادرکننده
-            if (voucherItem.IssuerEntityName.Contains("Receipt"))
+            if (voucherItem.IssuerEntityName.Contains("Receipt") && !voucherItem.IssuerEntityName.Contains("Cheque"))
             {
-                // Checks run in order and the first match wins, so a name containing both
-                // "Receipt" and "Cheque" maps to the receipt type. IssuerEntityName must not be
-                // null, since Contains is called on it directly.
+                // Checks run in order and the first match wins; a name containing both
+                // "Receipt" and "Cheque" is left to the cheque banking check. IssuerEntityName
+                // must not be null, since Contains is called on it directly.
                 voucherItem.IssuerEntityName = "SG.ReceiptAndPayment.ReceiptManagement.Common.DsReceipt, SG.ReceiptAndPayment.ReceiptManagement.Common, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
             }else if (voucherItem.IssuerEntityName.Contains("Payment"))
             {
@@ -126,8 +126,6 @@ public class VoucherService : IVoucherService
                 voucherItem.IssuerEntityName = "SG.Accounting.VoucherManagement.Common.DsVoucher, SG.Accounting.VoucherManagement.Common, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
             }else if (voucherItem.IssuerEntityName.Contains("Cheque"))
             {
-                // A name with "ReceiptCheque" never reaches this branch because the "Receipt"
-                // check comes first.
                 voucherItem.IssuerEntityName = "SG.ReceiptAndPayment.ReceiptManagement.Common.dsReceiptChequeBanking, SG.ReceiptAndPayment.ReceiptManagement.Common, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
             }else if (voucherItem.IssuerEntityName.Contains("Invoice"))
             {
@@ -273,7 +271,7 @@ public class VoucherService : IVoucherService
             }
             
             // مدیریت نام موجودیت صادرکننده
-            if (voucherItem.IssuerEntityName.Contains("Receipt"))
+            if (voucherItem.IssuerEntityName.Contains("Receipt") && !voucherItem.IssuerEntityName.Contains("Cheque"))
             {
                 // The first matching keyword decides the stored type name; the order of these
                 // checks matters.
