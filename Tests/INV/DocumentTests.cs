@@ -1,5 +1,7 @@
 using System.Net;
 using System.Text.Json.Nodes;
+using Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice;
+using Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
 
 namespace Torleza.Tests.INV
 {
@@ -22,7 +24,7 @@ namespace Torleza.Tests.INV
         public async Task A_delivery_with_two_lines_is_numbered_read_back_and_deleted_by_id_and_by_number()
         {
             object Delivery( string description ) => new { inventoryDelivery = new { stockRef = 1, receiverDLRef = 1, type = 1, description,
-                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 7m, price = 500m }, new { itemRef = 2, quantity = 1.5m, price = 900m } } } };
+                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 7m, price = 500m, description = "ردیف", itemDescription = "پیچ" }, new { itemRef = 2, quantity = 1.5m, price = 900m, description = "", itemDescription = "" } } } };
             var id = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله یکم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
             var second = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله دوم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
 
@@ -32,6 +34,7 @@ namespace Torleza.Tests.INV
             Assert.Equal( new[] { 7m, 1.5m }, Column( delivery, "inventoryDeliveryItem", "quantity" ) );
             Assert.Equal( new[] { 500m, 900m }, Column( delivery, "inventoryDeliveryItem", "price" ) );
             Assert.Equal( new[] { 7m, 1.5m }, Column( delivery, "inventoryDeliveryItem", "remainingQuantity" ) );
+            Assert.Equal( "ردیف", delivery.GetProperty( "inventoryDeliveryItem" )[0].GetProperty( "description" ).GetString() );
             var number = delivery.GetProperty( "number" ).GetInt32();
             Assert.Equal( second, ( await Single( "InventoryDelivery", "inventoryDelivery", new { number = number + 1, take = 10, skip = 0 } ) ).GetProperty( "inventoryDeliveryID" ).GetInt32() );
 
@@ -46,7 +49,7 @@ namespace Torleza.Tests.INV
         public async Task A_receipt_with_two_lines_and_no_voucher_is_listed_and_deleted_by_id_and_by_number()
         {
             object Receipt() => new { receipt = new { type = 1, purchaseType = 1, stockRef = 1, delivererDLRef = 1, description = "رسید",
-                inventoryReceiptItem = new[] { new { itemRef = 1, quantity = 4m, price = 800m }, new { itemRef = 2, quantity = 5m, price = 1500m } } } };
+                inventoryReceiptItem = new[] { new { itemRef = 1, quantity = 4m, price = 800m, returnedFee = 9m, returnedPrice = 36m }, new { itemRef = 2, quantity = 5m, price = 1500m, returnedFee = 0m, returnedPrice = 0m } } } };
             var id = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
             var second = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
 
@@ -56,6 +59,7 @@ namespace Torleza.Tests.INV
             Assert.Equal( new[] { 4m, 5m }, Column( receipt, "inventoryReceiptItem", "quantity" ) );
             Assert.Equal( new[] { 800m, 1500m }, Column( receipt, "inventoryReceiptItem", "price" ) );
             Assert.Equal( new[] { 1m, 2m }, Column( receipt, "inventoryReceiptItem", "rowNumber" ) );
+            Assert.Equal( new[] { 36m, 0m }, Column( receipt, "inventoryReceiptItem", "returnedPrice" ) );
             var number = receipt.GetProperty( "number" ).GetInt32();
 
             await Ok( "InventoryReceipt/Delete", new { receipt = new { inventoryReceiptID = id } } );
@@ -82,10 +86,19 @@ namespace Torleza.Tests.INV
             Assert.Equal( new[] { 1000m, 2700m }, Column( invoice, "inventoryPurchaseInvoiceItem", "price" ) );
             Assert.Equal( new[] { 1m, 6m }, Column( invoice, "inventoryPurchaseInvoiceItem", "secondaryQuantity" ) );
             Assert.Equal( new[] { 1m, 2m }, Column( invoice, "inventoryPurchaseInvoiceItem", "currencyRate" ) );
+            Assert.Equal( new[] { 2m, 3m }, Column( invoice, "inventoryPurchaseInvoiceItem", "remainingQuantity" ) );
             var lines = invoice.GetProperty( "inventoryPurchaseInvoiceItem" );
             Assert.Equal( (JsonValueKind.Null, "خط دوم", 40m), (lines[0].GetProperty( "description" ).ValueKind, lines[1].GetProperty( "description" ).GetString(), lines[1].GetProperty( "tax" ).GetDecimal()) );
 
             var number = invoice.GetProperty( "number" ).GetInt32();
+
+            // An edit replaces the lines in one transaction; one that fails on a line keeps the lines it found.
+            var repository = api.Services.CreateScope().ServiceProvider.GetRequiredService<IInventoryPurchaseInvoiceRepository>();
+            InventoryPurchaseInvoice Edit() => new() { InventoryPurchaseInvoiceID = id, VendorDLRef = 1, CurrencyRef = 1, Type = 2, FiscalYearRef = 1 };
+            await repository.InsertInventoryPurchaseInvoiceAsync( Edit(), new() { new() { ItemRef = 2, Quantity = 5m, Fee = 1m, Price = 5m } } );
+            await Assert.ThrowsAnyAsync<Exception>( () => repository.InsertInventoryPurchaseInvoiceAsync( Edit(), new() { new() { Quantity = 1m, Fee = 1m, Price = 1m } } ) );
+            Assert.Equal( new[] { 5m }, Column( await Single( "InventoryPurchaseInvoice", "inventoryPurchaseInvoice", new { inventoryPurchaseInvoiceID = id, take = 10, skip = 0 } ), "inventoryPurchaseInvoiceItem", "quantity" ) );
+
             await Ok( "InventoryPurchaseInvoice/Delete", new { purchaseInvoice = new { inventoryPurchaseInvoiceID = id } } );
             var second = ( await Ok( "InventoryPurchaseInvoice/Save", new { inventoryPurchaseInvoice = new { vendorDLRef = 1, currencyRef = 1, type = 1,
                 inventoryPurchaseInvoiceItem = new[] { new { itemRef = 1, quantity = 1m, fee = 10m, price = 10m } } } } ) ).GetProperty( "inventoryPurchaseInvoiceID" ).GetInt32();

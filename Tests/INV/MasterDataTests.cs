@@ -50,6 +50,8 @@ namespace Torleza.Tests.INV
             var stock = await Single( "Stock", "stock", new { title = "کوچکی", take = 10, skip = 0 } );
             Assert.Equal( id, stock.GetProperty( "stockID" ).GetInt32() );
             Assert.InRange( stock.GetProperty( "code" ).GetInt32(), 10, 98 );
+            var next = ( await Ok( "Stock/Save", new { stock = new { code = "", title = "انبار دیگر" } } ) ).GetProperty( "stockID" ).GetInt32();
+            Assert.Equal( stock.GetProperty( "code" ).GetInt32() + 1, ( await Single( "Stock", "stock", new { stockID = next, take = 10, skip = 0 } ) ).GetProperty( "code" ).GetInt32() );
         }
 
         [Fact]

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace Torleza.Modules.INV.DataModels.InventoryDelivery
-{
     namespace Torleza.Modules.INV.DataModels.InventoryDelivery
     {
         /// <summary>
@@ -111,4 +109,3 @@ namespace Torleza.Modules.INV.DataModels.InventoryDelivery
             public decimal? Fee { get; set; }
         }
     }
-}

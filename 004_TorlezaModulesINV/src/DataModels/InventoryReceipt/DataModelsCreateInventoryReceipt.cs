@@ -72,6 +72,7 @@ public class DataModelsCreateInventoryReceiptItem
     public int? BaseImportPurchaseInvoiceItemRef { get; set; }
     public decimal? Fee { get; set; }
     public decimal? ReturnedFee { get; set; }
+    public decimal? ReturnedPrice { get; set; }
     public decimal? ReturnedNetPrice { get; set; }
 
 }

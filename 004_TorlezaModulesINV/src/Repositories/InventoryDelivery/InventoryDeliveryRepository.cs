@@ -615,11 +615,12 @@ namespace Torleza.Modules.INV.Repositories.InventoryDelivery
                     .Select(x => x.InventoryDeliveryID)
                     .ToArray();
 
-            // Dapper expands IN @DeliveryIds into one parameter per id. This means a large page
-            // means many parameters, and an empty array must never reach here, which the early
-            // return above guarantees.
-            var items =
-                (await connection.QueryAsync
+            // Dapper expands IN @DeliveryIds into one parameter per id, so the ids go in batches
+            // that stay under SQL Server's 2100 parameters. An empty array must never reach here,
+            // which the early return above guarantees.
+            var items = new List<Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsGetInventoryDeliveryItem>();
+            foreach (var batch in deliveryIds.Chunk(2000))
+                items.AddRange(await connection.QueryAsync
                     <
                         Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsGetInventoryDeliveryItem>
                         (
@@ -628,10 +629,9 @@ SELECT INV.InventoryDeliveryItem.InventoryDeliveryItemID, INV.InventoryDeliveryI
             ",
                             new
                             {
-                                DeliveryIds = deliveryIds
+                                DeliveryIds = batch
                             }
-                        ))
-                .ToList();
+                        ));
 
             /*
             ==========================================================

@@ -114,10 +114,13 @@ namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
                         transaction);
 
                     // Existing lines are removed only when new lines are supplied. With an empty
-                    // list the header is updated and the stored lines stay as they were.
+                    // list the header is updated and the stored lines stay as they were. The delete
+                    // runs in this transaction, so a failed edit keeps the old lines.
                     if (items.Count > 0)
-                        await DeleteInventoryPurchaseInvoiceItemAsync(
-                              (int)invoice.InventoryPurchaseInvoiceID);
+                        await connection.ExecuteAsync(@"
+                    DELETE FROM INV.InventoryPurchaseInvoiceItem
+                    WHERE InventoryPurchaseInvoiceRef = @InventoryPurchaseInvoiceID",
+                        new { invoice.InventoryPurchaseInvoiceID }, transaction);
 
                     foreach (var item in items)
                     {

@@ -212,10 +212,9 @@ namespace Torleza.Modules.INV.Repositories.Item
                     );
 
                     // A zero row count after the existence check means the row disappeared in
-                    // between, so the update is rolled back.
+                    // between, so the update is rolled back by the catch below.
                     if (updated <= 0)
                     {
-                        transaction.Rollback();
                         throw new Exception("کالا ویرایش نشد");
                     }
 

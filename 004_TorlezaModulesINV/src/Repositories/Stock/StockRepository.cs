@@ -45,9 +45,10 @@ namespace Torleza.Modules.INV.Repositories.Stock
                     // counts as no code.
                     if(stock.Code == "" || stock.Code == "string" || stock.Code == "String" || stock.Code == "STRING" || stock.Code == null)
                     {
-                        // Next(10, 99) has an exclusive upper bound, so the code is 10 to 98,
-                        // always two digits. Nothing here checks whether the code is unique.
-                        stock.Code = new Random().Next(10, 99).ToString();
+                        // The code is one above the highest numeric code stored, 10 for the first
+                        // warehouse, so a generated code never repeats one in use.
+                        var codes = await connection.QueryAsync<string>("SELECT Code FROM INV.Stock", null, transaction);
+                        stock.Code = (codes.Select(c => long.TryParse(c, out var n) ? n : 0).DefaultIfEmpty(9).Max() + 1).ToString();
                     }
                     var insertQuery=@"
                     INSERT INTO INV.Stock

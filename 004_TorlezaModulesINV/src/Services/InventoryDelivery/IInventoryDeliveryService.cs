@@ -4,15 +4,14 @@ using Torleza.Modules.INV.DTOs.InventoryDelivery;
 namespace Torleza.Modules.INV.Services.InventoryDelivery
 {
     /// <summary>
-    /// Takes DataModels create types, whereas the repository insert takes Models types. The
-    /// repeated namespace path is part of the types' full names and must be kept as written.
+    /// Takes DataModels create types, whereas the repository insert takes Models types.
     /// </summary>
     public interface IInventoryDeliveryService
     {
         /// <summary>
         /// درج حواله خروج انبار به همراه آیتم‌ها
         /// </summary>
-        Task<int> CreateInventoryDeliveryAsync(Torleza.Modules.INV.DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery, List<Torleza.Modules.INV.DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items);
+        Task<int> CreateInventoryDeliveryAsync(DataModelsCreateInventoryDelivery delivery, List<DataModelsCreateInventoryDeliveryItem> items);
 
         /// <summary>
         /// حذف حواله خروج انبار

@@ -32,8 +32,8 @@ public class InventoryDeliveryService : IInventoryDeliveryService
     /// repository call and returns that call's result.
     /// </summary>
     public async Task<int> CreateInventoryDeliveryAsync(
-        DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery,
-        List<DataModels.InventoryDelivery.Torleza.Modules.INV.DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items)
+        DataModels.InventoryDelivery.DataModelsCreateInventoryDelivery delivery,
+        List<DataModels.InventoryDelivery.DataModelsCreateInventoryDeliveryItem> items)
     {
         delivery.IsReturn ??= false;
         delivery.Date ??= System.DateTime.Now.Date;
@@ -113,7 +113,7 @@ public class InventoryDeliveryService : IInventoryDeliveryService
             var inventoryItem = new InventoryDeliveryItem()
             {
                 ItemDescription = item.ItemDescription,
-                Description = item.ItemDescription,
+                Description = item.Description,
                 Fee = item.Fee,
                 Version = 1,
                 IsReturn = item.IsReturn,

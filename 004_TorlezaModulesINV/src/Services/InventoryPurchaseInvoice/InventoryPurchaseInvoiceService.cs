@@ -112,8 +112,8 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                     if (itemDto.TaxInBaseCurrency == null || itemDto.TaxInBaseCurrency <= 0)
                             invoicePurchaseItem.TaxInBaseCurrency = null;
 
-                    // Fee, fee in base currency, remaining quantity and quantity fall back to 0
-                    // rather than null.
+                    // Fee, fee in base currency and quantity fall back to 0 rather than null; a
+                    // missing remaining quantity is left null and later takes the quantity.
                     if (itemDto.Fee == null || itemDto.Fee <= 0)
                             invoicePurchaseItem.Fee = 0;
 
@@ -121,7 +121,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                             invoicePurchaseItem.FeeInBaseCurrency = 0;
 
                     if (itemDto.RemainingQuantity == null || itemDto.RemainingQuantity <= 0)
-                            invoicePurchaseItem.RemainingQuantity = 0;
+                            invoicePurchaseItem.RemainingQuantity = null;
 
                     if (itemDto.Quantity == null || itemDto.Quantity <= 0)
                             invoicePurchaseItem.Quantity = 0;

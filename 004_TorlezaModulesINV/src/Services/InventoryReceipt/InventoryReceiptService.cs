@@ -149,7 +149,7 @@ namespace Torleza.Modules.INV.Services.InventoryReceipt
                         RowNumber = rowNum,
                         Base = item.Base,
                         Version = 1,
-                        ReturnedPrice = item.ReturnedFee,
+                        ReturnedPrice = item.ReturnedPrice,
                         ReturnedNetPrice = item.ReturnedNetPrice,
                         ReturnedFee = item.ReturnedFee,
                         ReturnBase = item.ReturnBase,
