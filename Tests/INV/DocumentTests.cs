@@ -95,7 +95,8 @@ namespace Torleza.Tests.INV
             // An edit replaces the lines in one transaction; one that fails on a line keeps the lines it found.
             var repository = api.Services.CreateScope().ServiceProvider.GetRequiredService<IInventoryPurchaseInvoiceRepository>();
             InventoryPurchaseInvoice Edit() => new() { InventoryPurchaseInvoiceID = id, VendorDLRef = 1, CurrencyRef = 1, Type = 2, FiscalYearRef = 1 };
-            await repository.InsertInventoryPurchaseInvoiceAsync( Edit(), new() { new() { ItemRef = 2, Quantity = 5m, Fee = 1m, Price = 5m } } );
+            Assert.Equal( id, ( await Ok( "InventoryPurchaseInvoice/Save", new { inventoryPurchaseInvoice = new { inventoryPurchaseInvoiceID = id, vendorDLRef = 1, currencyRef = 1, type = 2,
+                inventoryPurchaseInvoiceItem = new[] { new { itemRef = 2, quantity = 5m, fee = 1m, price = 5m } } } } ) ).GetProperty( "inventoryPurchaseInvoiceID" ).GetInt32() );
             await Assert.ThrowsAnyAsync<Exception>( () => repository.InsertInventoryPurchaseInvoiceAsync( Edit(), new() { new() { Quantity = 1m, Fee = 1m, Price = 1m } } ) );
             Assert.Equal( new[] { 5m }, Column( await Single( "InventoryPurchaseInvoice", "inventoryPurchaseInvoice", new { inventoryPurchaseInvoiceID = id, take = 10, skip = 0 } ), "inventoryPurchaseInvoiceItem", "quantity" ) );
 

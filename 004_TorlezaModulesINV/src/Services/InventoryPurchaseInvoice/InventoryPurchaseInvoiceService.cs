@@ -33,7 +33,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
             int factorCurrencyRate = 1;
             InventoryPurchaseInvoice invoicePurchase = new()
             {
-                VendorDLRef = invoice.VendorDLRef, Number = invoice.Number, InvoiceNumber = invoice.InvoiceNumber, Date = invoice.Date,
+                InventoryPurchaseInvoiceID = invoice.InventoryPurchaseInvoiceID, VendorDLRef = invoice.VendorDLRef, Number = invoice.Number, InvoiceNumber = invoice.InvoiceNumber, Date = invoice.Date,
                 CurrencyRef = invoice.CurrencyRef, CurrencyRate = invoice.CurrencyRate, TotalPrice = invoice.TotalPrice,
                 TotalPriceInBaseCurrency = invoice.TotalPriceInBaseCurrency, TotalTax = invoice.TotalTax, TotalDuty = invoice.TotalDuty,
                 TotalTransportPrice = invoice.TotalTransportPrice, TotalNetPrice = invoice.TotalNetPrice, TotalNetPriceInBaseCurrency = invoice.TotalNetPriceInBaseCurrency,
