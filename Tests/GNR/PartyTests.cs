@@ -1,6 +1,8 @@
 using System.Net;
+using Dapper;
 using Torleza.Modules.GNR.DTOs.PartyAddress;
 using Torleza.Modules.GNR.Services.PartyAddress;
+using Torleza.Modules.Shared;
 
 namespace Torleza.Tests.GNR
 {
@@ -44,6 +46,14 @@ namespace Torleza.Tests.GNR
             Assert.Equal( (2, "شركت دوم", null, null), (party.GetProperty( "type" ).GetInt32(), Text( party, "name" ), Text( party, "lastName" ), Text( party, "phone" )) );
             var firstCode = int.Parse( Text( Assert.Single( await Get( new { partyId = first } ) ), "code" )! );
             Assert.Equal( firstCode + 1, int.Parse( Text( party, "code" )! ) );
+
+            // A database at version 5.10.0.0 is older than 6, so the party is stored without the newer columns.
+            using var scope = api.Services.CreateScope();
+            using var connection = scope.ServiceProvider.GetRequiredService<IDbConnectionFactory>().CreateConnection();
+            connection.Execute( "INSERT INTO FMK.[Version] ( VersionID, Major, Minor, Build, Revision ) VALUES ( 2, 5, 10, 0, 0 )" );
+            var older = await Save( new { type = 2, name = "شرکت قدیمی" } );
+            connection.Execute( "DELETE FROM FMK.[Version] WHERE VersionID = 2" );
+            Assert.Equal( (3, JsonValueKind.Null), (party.GetProperty( "quantityCreditCheckingType" ).GetInt32(), Assert.Single( await Get( new { partyId = older } ) ).GetProperty( "quantityCreditCheckingType" ).ValueKind) );
         }
 
         [Fact]

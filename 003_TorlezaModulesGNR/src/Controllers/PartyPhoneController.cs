@@ -32,21 +32,14 @@ namespace Torleza.Modules.GNR.Controllers
             {
                 return BadRequest(ApiResponse<object>.FailResponse(404, "فاکتوری صادر یافت "));
             }
-            if (request.PartyPhone.PartyRef <= 0 || request.PartyPhone.PartyRef == null)
+            // This uses the same placeholder list as the party controller, so "0" or "null"
+            // sent as text counts as no phone. A missing PartyRef, a placeholder Phone, a Type
+            // above 2 or an IsMain above 1 each returns 400 on its own.
+            if (request.PartyPhone.PartyRef <= 0 || request.PartyPhone.PartyRef == null
+                || request.PartyPhone.Phone is null or "" or "0" or "string" or "String" or "STRING" or "NULL" or "Null" or "null"
+                || request.PartyPhone.Type > 2 || request.PartyPhone.IsMain > 1)
             {
-                // This uses the same placeholder list as the party controller, so "0" or "null"
-                // sent as text counts as no phone.
-                if (request.PartyPhone.Phone is null or "" or "0" or "string" or "String" or "STRING" or "NULL" or "Null" or "null")
-                {
-                    // This returns 400 only when PartyRef is missing, Phone is a placeholder, and
-                    // Type is above 2 and IsMain above 1, all at once. If any of these does not
-                    // hold, the request goes on to the service.
-                    if (request.PartyPhone.Type > 2 && request.PartyPhone.IsMain > 1)
-                    {
-                        return BadRequest(ApiResponse<object>.FailResponse(500, "شماره مشتری ، نوع شماره ، اصلی یا فرعی را وارد کنید"));
-                    }
-                }
-
+                return BadRequest(ApiResponse<object>.FailResponse(500, "شماره مشتری ، نوع شماره ، اصلی یا فرعی را وارد کنید"));
             }
 
             int result = await _PartyPhoneService.CreatePartyPhoneAsync(request.PartyPhone);

@@ -180,9 +180,10 @@ namespace Torleza.Modules.GNR.Repositories.Party
             }
             catch (Exception ex)
             {
-                // The rethrown exception is a plain Exception that keeps only the message text.
+                // The rethrown exception is a plain Exception with the same message text that
+                // carries the original as its inner exception.
                 transaction.Rollback();
-                throw new Exception(ex.Message);
+                throw new Exception(ex.Message, ex);
             }
         }
 
@@ -307,17 +308,17 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
 
                 // -------- ورژن فروشپ
-                var version_query = "SELECT TOP(1)  CAST(Major AS VARCHAR) + CAST(Minor AS VARCHAR) +  CAST(Build AS VARCHAR) +  CAST(Revision AS VARCHAR) AS Version FROM FMK.[Version] ORDER BY VersionID DESC";
+                var version_query = "SELECT TOP(1)  CONCAT(Major, '.', Minor, '.', Build, '.', Revision) AS Version FROM FMK.[Version] ORDER BY VersionID DESC";
                 var __ver_query = await connection.QueryFirstOrDefaultAsync<string>(version_query, transaction: transaction);
 
                 // With no FMK.Version row, creation stops here, before the Party insert.
                 if (__ver_query == null) { throw new Exception("ورژن پیدا نشد"); }
 
-                // The version is the four parts joined as text, not summed. Major 5, Minor 0,
-                // Build 3 and Revision 1 give "5031", which is not above 6000, so the shorter
-                // insert is used. int.Parse throws if the joined text overflows an int. Only the
-                // newer insert writes IsPurchasingAgent and the quantity-credit columns.
-                if (int.Parse(__ver_query) > 6000)
+                // The version is the four parts joined with dots and compared part by part. Major 5,
+                // Minor 10, Build 3 and Revision 1 give 5.10.3.1, which is not above 6.0.0.0, so the
+                // shorter insert is used. Only the newer insert writes IsPurchasingAgent and the
+                // quantity-credit columns.
+                if (Version.Parse(__ver_query) > new Version(6, 0, 0, 0))
                 {
                     var create_party = "INSERT INTO [GNR].[Party] ([PartyId] ,[Type] ,[SubType] ,[Name] ,[LastName] ,[Name_En] ,[LastName_En] ,[EconomicCode] ,[IdentificationCode] ,[RegistrationCode] ,[Website] ,[Email] ,[DLRef] ,[IsInBlacklist] ,[IsVendor] ,[VendorGroupingRef] ,[IsBroker] ,[CommissionRate] ,[BrokerOpeningBalance] ,[BrokerOpeningBalanceType] ,[IsEmployee] ,[IsCustomer] ,[SalespersonPartyRef] ,[DiscountRate] ,[MaximumCredit] ,[CustomerGroupingRef] ,[CustomerCategoryForTax] ,[BirthDate] ,[MarriageDate] ,[Version] ,[Creator] ,[CreationDate] ,[LastModifier] ,[LastModificationDate] ,[HasCredit] ,[CreditCheckingType] ,[CustomerRemaining] ,[BrokerGroupingRef] ,[Guid] ,[PassportNumber] ,[IsPurchasingAgent] ,[MaximumQuantityCredit] ,[HasQuantityCredit] ,[QuantityCreditCheckingType]) VALUES (@PartyId ,@Type ,@SubType ,@Name ,@LastName ,@Name_En ,@LastName_En ,@EconomicCode ,@IdentificationCode ,@RegistrationCode ,@Website ,@Email ,@DLRef ,@IsInBlacklist ,@IsVendor ,@VendorGroupingRef ,@IsBroker ,@CommissionRate ,@BrokerOpeningBalance ,@BrokerOpeningBalanceType ,@IsEmployee ,@IsCustomer ,@SalespersonPartyRef ,@DiscountRate ,@MaximumCredit ,@CustomerGroupingRef ,@CustomerCategoryForTax ,@BirthDate ,@MarriageDate ,@Version ,@Creator ,@CreationDate ,@LastModifier ,@LastModificationDate ,@HasCredit ,@CreditCheckingType ,@CustomerRemaining ,@BrokerGroupingRef ,@Guid ,@PassportNumber ,@IsPurchasingAgent ,@MaximumQuantityCredit ,@HasQuantityCredit ,@QuantityCreditCheckingType)";
 

@@ -84,12 +84,9 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                     Take = PartyPhone.Take ?? 50
                 }, transaction);
 
-                // An empty page is reported as an exception rather than an empty list, so paging
-                // past the last row throws.
-                if (result.Any())
-                    return result.ToList();
-                else
-                    throw new Exception("شماره ای یافت نشد");
+                // An empty page comes back as an empty list, so paging past the last row or a
+                // party with no phones gives no rows rather than an error.
+                return result.ToList();
             }
             catch (Exception e)
             {
@@ -208,10 +205,10 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                                                     "string" or "String" or "STRING" or "NULL" or "Null"))
                     throw new Exception("جهت حذف باید یکی از شرط ها برقرار باشد");
 
-                // The two keys are joined with OR, so one call removes the row with that id and
-                // also every row holding that phone number; the returned count can exceed one.
+                // A positive id takes precedence and removes only that row; without one, every
+                // row holding that phone number is removed and the returned count can exceed one.
                 var AQuery = "DELETE FROM [GNR].[PartyPhone] " +
-                             "WHERE PartyPhoneId = @PartyPhoneId OR Phone = @Phone";
+                             "WHERE PartyPhoneId = @PartyPhoneId OR (@PartyPhoneId <= 0 AND Phone = @Phone)";
                 var AParam = new DynamicParameters(new Models.PartyPhone.PartyPhone()
                 {
                     PartyPhoneId = PartyPhone.PartyPhoneId ?? 0,
