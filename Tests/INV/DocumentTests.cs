@@ -49,7 +49,7 @@ namespace Torleza.Tests.INV
         public async Task A_receipt_with_two_lines_and_no_voucher_is_listed_and_deleted_by_id_and_by_number()
         {
             object Receipt() => new { receipt = new { type = 1, purchaseType = 1, stockRef = 1, delivererDLRef = 1, description = "رسید",
-                inventoryReceiptItem = new[] { new { itemRef = 1, quantity = 4m, price = 800m, returnedFee = 9m, returnedPrice = 36m }, new { itemRef = 2, quantity = 5m, price = 1500m, returnedFee = 0m, returnedPrice = 0m } } } };
+                inventoryReceiptItem = new[] { new { itemRef = 1, quantity = 4m, price = 800m, fee = 200m, returnedFee = 9m, returnedPrice = 36m }, new { itemRef = 2, quantity = 5m, price = 1500m, fee = 300m, returnedFee = 0m, returnedPrice = 0m } } } };
             var id = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
             var second = ( await Ok( "InventoryReceipt/Save", Receipt() ) ).GetProperty( "id" ).GetInt32();
 
@@ -60,6 +60,7 @@ namespace Torleza.Tests.INV
             Assert.Equal( new[] { 800m, 1500m }, Column( receipt, "inventoryReceiptItem", "price" ) );
             Assert.Equal( new[] { 1m, 2m }, Column( receipt, "inventoryReceiptItem", "rowNumber" ) );
             Assert.Equal( new[] { 36m, 0m }, Column( receipt, "inventoryReceiptItem", "returnedPrice" ) );
+            Assert.Equal( new[] { 200m, 300m }, Column( receipt, "inventoryReceiptItem", "fee" ) );
             var number = receipt.GetProperty( "number" ).GetInt32();
 
             await Ok( "InventoryReceipt/Delete", new { receipt = new { inventoryReceiptID = id } } );

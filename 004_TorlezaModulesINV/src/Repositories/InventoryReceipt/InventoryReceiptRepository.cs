@@ -194,7 +194,10 @@ namespace Torleza.Modules.INV.Repositories.InventoryReceipt
                         OtherCostsAmount,
                         ImportOrderFinalFee,
                         ServiceInventoryPurchaseInvoiceRef,
-                        AllotmenedOtherCostInBaseCurrency
+                        AllotmenedOtherCostInBaseCurrency,
+                        Fee,
+                        ReturnedFee,
+                        ReturnedNetPrice
                     )
                     VALUES
                     (
@@ -235,7 +238,10 @@ namespace Torleza.Modules.INV.Repositories.InventoryReceipt
                         @OtherCostsAmount,
                         @ImportOrderFinalFee,
                         @ServiceInventoryPurchaseInvoiceRef,
-                        @AllotmenedOtherCostInBaseCurrency
+                        @AllotmenedOtherCostInBaseCurrency,
+                        @Fee,
+                        @ReturnedFee,
+                        @ReturnedNetPrice
                     )",
                         item,
                         transaction
