@@ -3,6 +3,8 @@ using System.Text.Json;
 using Dapper;
 using Microsoft.Extensions.DependencyInjection;
 using Torleza.Modules.Shared;
+using Torleza.Modules.SLS.DataModels.Quotation;
+using Torleza.Modules.SLS.Repositories.Quotation;
 
 namespace Torleza.Tests.SLS
 {
@@ -39,6 +41,14 @@ namespace Torleza.Tests.SLS
             return connection.QuerySingle<T>( sql, parameters );
         }
 
+        private void Run( string sql )
+        {
+            using var scope = _api.Services.CreateScope();
+            using var connection = scope.ServiceProvider.GetRequiredService<IDbConnectionFactory>().CreateConnection();
+            connection.Open();
+            connection.Execute( sql );
+        }
+
         [Fact]
         public async Task Invoice_is_saved_read_edited_and_deleted()
         {
@@ -59,6 +69,7 @@ namespace Torleza.Tests.SLS
             } ) );
             invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
             Assert.Equal( 500m, invoice.GetProperty( "price" ).GetDecimal() );
+            Assert.Equal( 500m, Row<decimal>( "SELECT NetPriceInBaseCurrency FROM SLS.Invoice WHERE InvoiceId = @id", new { id } ) );
             Assert.Equal( 5m, Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() ).GetProperty( "quantity" ).GetDecimal() );
 
             Assert.Equal( 1, await Save( "api/v1/Invoice/Delete", new { invoice = new { invoiceId = id } } ) );
@@ -96,12 +107,13 @@ namespace Torleza.Tests.SLS
             // An id that matches nothing with the return's number: the row found by number is edited and its lines replaced.
             Assert.Equal( id, await Save( "api/v1/ReturnedInvoice/Save", new
             {
-                returnedInvoice = new { returnedInvoiceId = 99999, number = 6666, customerPartyRef = 1, price = 900 },
+                returnedInvoice = new { returnedInvoiceId = 99999, number = 6666, customerPartyIdentificationCode = "0012345678", price = 900 },
                 returnedInvoiceItem = new object[] { new { itemRef = 2, quantity = 3, fee = 300, price = 900 } }
             } ) );
             returned = await GetOne( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } );
-            Assert.Equal( 900m, returned.GetProperty( "price" ).GetDecimal() );
+            Assert.Equal( (900m, 1), (returned.GetProperty( "price" ).GetDecimal(), returned.GetProperty( "customerPartyRef" ).GetInt32()) );
             Assert.Equal( new[] { 2 }, ItemRefs( returned, "returnedInvoiceItem" ) );
+            Assert.Equal( 900m, Row<decimal>( "SELECT NetPriceInBaseCurrency FROM SLS.ReturnedInvoice WHERE ReturnedInvoiceId = @id", new { id } ) );
 
             Assert.Equal( 1, await Save( "api/v1/ReturnedInvoice/Delete", new { returnedInvoiceID = id } ) );
             Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } ) ).Status );
@@ -121,19 +133,33 @@ namespace Torleza.Tests.SLS
 
             Assert.Equal( id, await Save( "api/v1/Quotation/Save", new
             {
-                quotation = new { quotationID = id, customerPartyRef = 1, price = 500 },
-                quotationItems = new object[] { new { itemRef = 1, quantity = 5, fee = 100, price = 500 } }
+                quotation = new { quotationID = id, customerPartyCode = "100001", price = 500, addition = 20, rate = 2, currencyRef = 2 },
+                quotationItems = new object[] { new { itemRef = 1, quantity = 5, fee = 100, price = 500, discount = 50, priceInBaseCurrency = 1000, netPrice = 900 } }
             } ) );
-            Assert.Equal( new[] { 1 }, ItemRefs( await GetOne( "api/v1/Quotation/Get", new { quotationId = id } ), "quotationItem" ) );
+            quotation = await GetOne( "api/v1/Quotation/Get", new { quotationId = id } );
+            Assert.Equal( new[] { 1 }, ItemRefs( quotation, "quotationItem" ) );
+            Assert.Equal( (1, 1000m, 1040m), (quotation.GetProperty( "customerPartyRef" ).GetInt32(), quotation.GetProperty( "priceInBaseCurrency" ).GetDecimal(), quotation.GetProperty( "netPriceInBaseCurrency" ).GetDecimal()) );
 
             var invoiceId = await Save( "api/v1/Quotation/ToInvoice", new { quotationId = id } );
             var invoice = await GetOne( "api/v1/Invoice/Get", new { quotationId = id } );
             Assert.Equal( (invoiceId, id), (invoice.GetProperty( "invoiceID" ).GetInt32(), invoice.GetProperty( "quotationRef" ).GetInt32()) );
-            Assert.Equal( 5m, Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() ).GetProperty( "quantity" ).GetDecimal() );
+            var line = Assert.Single( invoice.GetProperty( "invoiceItem" ).EnumerateArray() );
+            Assert.Equal( (5m, 50m, 1000m), (line.GetProperty( "quantity" ).GetDecimal(), line.GetProperty( "discount" ).GetDecimal(), line.GetProperty( "priceInBaseCurrency" ).GetDecimal()) );
+            Assert.Equal( (20m, 1000m, 2), (invoice.GetProperty( "addition" ).GetDecimal(), invoice.GetProperty( "priceInBaseCurrency" ).GetDecimal(), invoice.GetProperty( "currencyRef" ).GetInt32()) );
+            Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Invoice/Get", new { quotationId = id, number = 999999 } ) ).Status );
             // A quotation that an invoice was made from stays.
             Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Quotation/Delete", new { quotation = new { quotationId = id } } ) ).Status );
 
-            var other = await Save( "api/v1/Quotation/Save", new { quotation = new { customerPartyRef = 1 }, quotationItems = new object[] { new { itemRef = 1, quantity = 1 } } } );
+            var other = await Save( "api/v1/Quotation/Save", new { quotation = new { customerPartyRef = 1, number = 7777 }, quotationItems = new object[] { new { itemRef = 1, quantity = 1 } } } );
+            using ( var scope = _api.Services.CreateScope() )
+            {
+                // Through the repository: a null line list, and an edit that leaves out the fiscal year.
+                var quotations = scope.ServiceProvider.GetRequiredService<IQuotationRepository>();
+                Assert.True( await quotations.InsertQuotationAsync( new DataModelsCreateQuotation { CustomerPartyRef = 1, SaleTypeRef = 1, FiscalYearRef = 1 }, null ) > 0 );
+                Assert.Equal( "هیچ سطری جهت ویرایش وجود ندارد", ( await Assert.ThrowsAsync<Exception>( () => quotations.InsertQuotationAsync( new DataModelsCreateQuotation { QuotationID = other, CustomerPartyRef = 1 }, null ) ) ).Message );
+                await quotations.InsertQuotationAsync( new DataModelsCreateQuotation { QuotationID = other, CustomerPartyRef = 1, SaleTypeRef = 1 }, [new DataModelsCreateQuotationItem { ItemRef = 1, Quantity = 1 }] );
+            }
+            Assert.Equal( (7777, 1), Row<(int, int?)>( "SELECT Number, FiscalYearRef FROM SLS.Quotation WHERE QuotationId = @other", new { other } ) );
             Assert.Equal( 1, await Save( "api/v1/Quotation/Delete", new { quotation = new { quotationId = other } } ) );
             Assert.NotEqual( HttpStatusCode.OK, ( await _api.PostAsync( "api/v1/Quotation/Get", new { quotationId = other } ) ).Status );
         }
@@ -145,6 +171,9 @@ namespace Torleza.Tests.SLS
             Assert.Equal( "1", saleType.GetProperty( "number" ).GetString() );
             var price = await GetOne( "api/v1/PriceNoteItem/Get", new { priceNoteItemID = 1 } );
             Assert.Equal( 1000m, price.GetProperty( "fee" ).GetDecimal() );
+            Run( "INSERT INTO SLS.PriceNoteItem (PriceNoteItemID, SaleTypeRef, ItemRef, UnitRef, Fee) VALUES (2, 2, 1, 1, 1200)" );
+            Assert.Equal( 1200m, ( await GetOne( "api/v1/PriceNoteItem/Get", new { itemRef = 1, saleTypeRef = 2 } ) ).GetProperty( "fee" ).GetDecimal() );
+            Assert.Equal( HttpStatusCode.BadRequest, ( await _api.PostAsync( "api/v1/PriceNoteItem/Get", new { priceNoteItemID = 99 } ) ).Status );
         }
 
         [Theory]
@@ -196,6 +225,13 @@ namespace Torleza.Tests.SLS
             var row = Row<(int SLRef, decimal Net, int FiscalYearRef, int SaleTypeRef, int CurrencyRef, int Creator)>(
                 "SELECT SLRef, NetPriceInBaseCurrency, FiscalYearRef, SaleTypeRef, CurrencyRef, Creator FROM SLS.Invoice WHERE InvoiceId = @id", new { id } );
             Assert.Equal( (1, 1090m, 1, 1, 1, 1), row );
+
+            id = await Save( "api/v1/Invoice/Save", new
+            {
+                invoice = new { customerPartyRef = 1, price = 1000, tax = 90, rate = 2 },
+                invoiceItems = new object[] { new { itemRef = 1, quantity = 1 } }
+            } );
+            Assert.Equal( (2000m, 180m, 2180m), Row<(decimal, decimal, decimal)>( "SELECT PriceInBaseCurrency, TaxInBaseCurrency, NetPriceInBaseCurrency FROM SLS.Invoice WHERE InvoiceId = @id", new { id } ) );
         }
 
         [Fact]
@@ -208,10 +244,12 @@ namespace Torleza.Tests.SLS
             } );
             Assert.Equal( id, await Save( "api/v1/Invoice/Save", new
             {
-                invoice = new { invoiceID = 99999, number = 5555, customerPartyRef = 1 },
+                invoice = new { invoiceID = 99999, number = 5555, customerPartyPhone = "09121234567" },
                 invoiceItems = new object[] { new { itemCode = "1002", quantity = 4 } }
             } ) );
-            Assert.Equal( new[] { 2 }, ItemRefs( await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } ), "invoiceItem" ) );
+            var invoice = await GetOne( "api/v1/Invoice/Get", new { invoiceId = id } );
+            Assert.Equal( new[] { 2 }, ItemRefs( invoice, "invoiceItem" ) );
+            Assert.Equal( 1, invoice.GetProperty( "customerPartyRef" ).GetInt32() );
         }
 
         [Fact]
@@ -226,6 +264,9 @@ namespace Torleza.Tests.SLS
             Assert.Equal( invoiceItems, Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.InvoiceItem'" ) );
             var line = Assert.Single( ( await GetOne( "api/v1/ReturnedInvoice/Get", new { returnedInvoiceId = id } ) ).GetProperty( "returnedInvoiceItem" ).EnumerateArray() );
             Assert.True( line.GetProperty( "returnedInvoiceItemID" ).GetInt32() <= Row<int>( "SELECT LastId FROM FMK.IDGeneration WHERE TableName = 'SLS.ReturnedInvoiceItem'" ) );
+            // The next return is numbered after this one.
+            var next = await Save( "api/v1/ReturnedInvoice/Save", new { returnedInvoice = new { customerPartyRef = 1 }, returnedInvoiceItem = new object[] { new { itemRef = 1, quantity = 1 } } } );
+            Assert.Equal( Row<int>( "SELECT Number + 1 FROM SLS.ReturnedInvoice WHERE ReturnedInvoiceId = @id", new { id } ), Row<int>( "SELECT Number FROM SLS.ReturnedInvoice WHERE ReturnedInvoiceId = @next", new { next } ) );
         }
     }
 }

@@ -50,8 +50,8 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                         {
                             // Matches on InvoiceID or on Number, limited to the latest fiscal
                             // year. If the id and the number point at different invoices, the
-                            // first row returned is the one edited.
-                            string selectInvoceQuery = "SELECT * FROM SLS.Invoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (InvoiceID = @InvoiceID OR Number = @Number)";
+                            // one with the id is edited.
+                            string selectInvoceQuery = "SELECT * FROM SLS.Invoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (InvoiceID = @InvoiceID OR Number = @Number) ORDER BY CASE WHEN InvoiceID = @InvoiceID THEN 0 ELSE 1 END";
 
                             var edit_Invoice = await connection.QueryFirstOrDefaultAsync<DataModelsGetInvoice>(selectInvoceQuery, new
                             {
@@ -66,10 +66,16 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                                 {
                                     throw new Exception("هیچ سطری جهت ویرایش وجود ندارد");
                                 }
+                                // The customer is resolved as on insert: ref, DL code, phone, then
+                                // identification code.
+                                if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where DLRef = (SELECT DLId FROM ACC.DL WHERE Code = @Code)", new { Code = Invoice.CustomerPartyCode }, transaction); }
+                                if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where PartyId = (SELECT PartyRef FROM GNR.PartyPhone WHERE Phone = @Phone)", new { Phone = Invoice.CustomerPartyPhone }, transaction); }
+                                if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where IdentificationCode = @IdentificationCode", new { IdentificationCode = Invoice.CustomerPartyIdentificationCode }, transaction); }
+                                if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { throw new Exception("طرف حساب فاکتور یافت نشد"); }
                                 // Number is written back from the stored row, so an edit never
                                 // changes the invoice number. CustomerRealName_En takes the same
                                 // value as CustomerRealName, and NetPriceInBaseCurrency is filled
-                                // from NetPrice.
+                                // from NetPrice, or from the amounts times Rate when it is left out.
                                 string editeQuery = @"UPDATE [SLS].[Invoice] SET
                           CustomerPartyRef = @CustomerPartyRef
                         ,CustomerRealName = @CustomerRealName
@@ -96,8 +102,8 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                         ,FiscalYearRef = @FiscalYearRef
 WHERE InvoiceID = @InvoiceID";
 
-                                // Id and Number come from the stored row. Every other field comes
-                                // from the incoming data.
+                                // Id and Number come from the stored row, and so does a fiscal year
+                                // left out. Every other field comes from the incoming data.
                                 var Data = new DataModelsCreateInvoice
                                 {
                                     InvoiceID = edit_Invoice.InvoiceID,
@@ -121,7 +127,7 @@ WHERE InvoiceID = @InvoiceID";
                                     Duty = Invoice.Duty,
                                     Number = edit_Invoice.Number,
                                     CustomerRealName = Invoice.CustomerRealName,
-                                    NetPrice = Invoice.NetPrice
+                                    NetPrice = Invoice.NetPrice ?? ((Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0)) * (Invoice.Rate ?? 1)
                                 };
 
                                 // An address already stored on the invoice wins over the incoming
@@ -129,7 +135,7 @@ WHERE InvoiceID = @InvoiceID";
                                 // null.
                                 Data.PartyAddressRef = edit_Invoice.PartyAddressRef ?? Invoice.PartyAddressRef;
 
-                                Data.FiscalYearRef = Invoice.FiscalYearRef;
+                                Data.FiscalYearRef = Invoice.FiscalYearRef ?? edit_Invoice.FiscalYearRef;
                                 Data.SaleTypeRef = Invoice.SaleTypeRef;
 
                                 // LastModifier and LastModificationDate are added on top of the
@@ -429,8 +435,9 @@ WHERE InvoiceID = @InvoiceID";
                         Invoice.Date = Invoice.Date ?? DateTime.Now.Date;
                         // NetPrice is Price + Tax + Duty + Addition - Discount, an omitted amount
                         // counting as 0. For example, Price 1000, Tax 90, Duty 0, Addition 10 and
-                        // Discount 100 give 1000. Other missing values default to the constants
-                        // shown, and State and Version both start at 1.
+                        // Discount 100 give 1000; NetPriceInBaseCurrency is that times Rate. Other
+                        // missing values default to the constants shown, and State and Version
+                        // both start at 1.
                         var data = new Models.Invoice.Invoice
                         {
                             InvoiceID = newInvoiceId,
@@ -462,7 +469,7 @@ WHERE InvoiceID = @InvoiceID";
                             DeliveryLocationRef = 1,
                             LastModificationDate = DateTime.Now,
                             LastModifier = Invoice.Creator ?? 1,
-                            NetPriceInBaseCurrency = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0),
+                            NetPriceInBaseCurrency = ((Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0)) * (Invoice.Rate ?? 1),
                             PartyAddressRef = Invoice.PartyAddressRef,
                             Version = 1,
                             SettlementType = 1,
@@ -858,8 +865,8 @@ WHERE InvoiceID = @InvoiceID";
                         var sql = "SELECT * FROM SLS.Invoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear)";
                         var conditions = new List<string>();
                         // Each filter is added only when it holds a real value. Filters are joined
-                        // with OR, so a row matching any one of them is returned. With no filters,
-                        // every invoice of the year is listed.
+                        // with AND, so a row must match every one of them. With no filters, every
+                        // invoice of the year is listed.
                         if (Invoice.CustomerPattyRef > 0)
                         {
                             conditions.Add("CustomerPartyRef = @CustomerPartyRef");
@@ -899,9 +906,9 @@ WHERE InvoiceID = @InvoiceID";
 
                         if (conditions.Any())
                         {
-                            // The OR group is wrapped in parentheses so that it combines with the
+                            // The filter group is wrapped in parentheses and combines with the
                             // fiscal-year condition through AND.
-                            sql += " AND (" + string.Join(" OR ", conditions) + ")";
+                            sql += " AND (" + string.Join(" AND ", conditions) + ")";
                         }
                         // بعد از ساختن where ...
                         var Cols = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)

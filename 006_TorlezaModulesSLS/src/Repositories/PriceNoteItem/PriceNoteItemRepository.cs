@@ -62,9 +62,9 @@ namespace Torleza.Modules.SLS.Repositories.PriceNoteItem
 
                 if (conditions.Any())
                 {
-                    // The set filters are joined with OR, so a row matching any one of them is
-                    // returned; with no filter set, every row with a positive ID is returned.
-                    query += " AND (" + string.Join(" OR ", conditions) + ")";
+                    // The set filters are joined with AND, so a row must match every one of them;
+                    // with no filter set, every row with a positive ID is returned.
+                    query += " AND (" + string.Join(" AND ", conditions) + ")";
                 }
 
 
@@ -107,18 +107,18 @@ namespace Torleza.Modules.SLS.Repositories.PriceNoteItem
                 }
                 else
                 {
-                    // An empty result is raised as an error rather than returned as an empty list,
-                    // so callers get an exception when nothing matches.
-                    throw new Exception("پیش فاکتوری یافت نشد");
+                    // An empty result is returned as an empty list, which the controller answers
+                    // as not found.
+                    return new List<DataModelsPriceNoteItem>();
                 }
 
             }
             catch (Exception ex)
             {
-                // Both the not-found error and query failures end here; the transaction is rolled
-                // back and only the message is passed on.
+                // Query failures end here; the transaction is rolled back and the original
+                // exception is passed on.
                 transaction.Rollback();
-                throw new Exception(ex.Message);
+                throw;
 
             }
         }

@@ -29,7 +29,8 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
             _invoiceService = invoiceService;
         }
         /// <summary>
-        /// Creates a new quotation, or replaces an open one when an ID or number matches. Either
+        /// Creates a new quotation, or replaces an open one when a positive ID is given (found by its
+        /// ID, or else by its number). A null item list stores a new quotation without lines. Either
         /// path returns the QuotationID. Any failure rolls back everything written in this call.
         /// </summary>
         public async Task<int> InsertQuotationAsync(DataModelsCreateQuotation quotation,List<DataModelsCreateQuotationItem>? items)
@@ -47,17 +48,16 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                 int row = 1;
                 int by;
                 DataModelsGetQuotation? edit_quotation = null;
-                // An edit is recognised only when the caller supplies a positive ID or number. The
-                // lookup is limited to the newest fiscal year (highest FiscalYearId) and to
-                // quotations with Closed = '0', so closed or older quotations cannot be edited and
-                // raise "not found" instead.
-                if (quotation.QuotationID > 0 || quotation.Number > 0)
+                // An edit is recognised only when the caller supplies a positive ID; a new quotation
+                // may carry its own number. The lookup is limited to the newest fiscal year (highest
+                // FiscalYearId) and to quotations with Closed = '0', so closed or older quotations
+                // cannot be edited and raise "not found" instead.
+                if (quotation.QuotationID > 0)
                 {
-                    // ID and Number are matched with OR, so a caller's ID can hit one quotation
-                    // while its Number hits another. QueryFirstOrDefault then takes whichever row
-                    // comes first.
+                    // ID and Number are matched with OR, and the row whose ID matches comes first,
+                    // so the Number finds the quotation only when no quotation has the ID.
                     edit_quotation = await connection.QueryFirstOrDefaultAsync<DataModelsGetQuotation>(
-                        @"SELECT * FROM SLS.Quotation WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (QuotationID = @QuotationID OR Number = @Number) AND (Closed = '0')",
+                        @"SELECT * FROM SLS.Quotation WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (QuotationID = @QuotationID OR Number = @Number) AND (Closed = '0') ORDER BY CASE WHEN QuotationID = @QuotationID THEN 0 ELSE 1 END",
                         new { quotation.QuotationID , quotation.Number },
                         transaction: transaction
                     ); //* پیش فاکتور قدیمی جهت ویرایش
@@ -69,14 +69,19 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
 
                 if (edit_quotation != null)
                 {
-                    // Only an explicitly empty list is rejected here. A null list passes this
-                    // check.
-                    if (items != null && items.Count == 0)
+                    // A null or empty list is rejected here.
+                    if (items == null || items.Count == 0)
                     {
                         throw new Exception("هیچ سطری جهت ویرایش وجود ندارد");
                     }
+                    // The customer is resolved as on insert: an explicit positive PartyRef, then the
+                    // DL code, then a phone number, then the identification code.
+                    if (quotation.CustomerPartyRef == null || quotation.CustomerPartyRef <= 0) { quotation.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where DLRef = (SELECT DLId FROM ACC.DL WHERE Code = @Code)", new { Code = quotation.CustomerPartyCode }, transaction: transaction); }
+                    if (quotation.CustomerPartyRef == null || quotation.CustomerPartyRef <= 0) { quotation.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where PartyId = (SELECT PartyRef FROM GNR.PartyPhone WHERE Phone = @Phone)", new { Phone = quotation.CustomerPartyPhone }, transaction: transaction); }
+                    if (quotation.CustomerPartyRef == null || quotation.CustomerPartyRef <= 0) { quotation.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where IdentificationCode = @IdentificationCode", new { IdentificationCode = quotation.CustomerPartyIdentificationCode }, transaction: transaction); }
+                    if (quotation.CustomerPartyRef == null || quotation.CustomerPartyRef <= 0) { throw new Exception("طرف حساب فاکتور یافت نشد"); }
                     //* Update Quotation
-                    string update = @"UPDATE [SLS].[Quotation] SET CustomerPartyRef = @CustomerPartyRef ,CustomerRealName = @CustomerRealName ,CustomerRealName_En = @CustomerRealName ,SaleTypeRef = @SaleTypeRef ,PartyAddressRef = @PartyAddressRef ,Number = @Number ,[Date] = @Date ,ExpirationDate = @ExpirationDate ,CurrencyRef = @CurrencyRef ,Price = @Price ,PriceInBaseCurrency = @PriceInBaseCurrency ,Discount = @Discount ,DiscountInBaseCurrency = @DiscountInBaseCurrency ,Addition = @Addition ,AdditionInBaseCurrency = @AdditionInBaseCurrency ,Tax = @Tax ,TaxInBaseCurrency = @TaxInBaseCurrency ,Duty = @Duty ,DutyInBaseCurrency = @DutyInBaseCurrency ,Rate = @Rate ,LastModifier = @LastModifier ,LastModificationDate = @LastModificationDate ,Closed = @Closed ,FiscalYearRef = @FiscalYearRef WHERE QuotationID = @QuotationID";
+                    string update = @"UPDATE [SLS].[Quotation] SET CustomerPartyRef = @CustomerPartyRef ,CustomerRealName = @CustomerRealName ,CustomerRealName_En = @CustomerRealName ,SaleTypeRef = @SaleTypeRef ,PartyAddressRef = @PartyAddressRef ,Number = @Number ,[Date] = @Date ,ExpirationDate = @ExpirationDate ,CurrencyRef = @CurrencyRef ,Price = @Price ,PriceInBaseCurrency = @PriceInBaseCurrency ,Discount = @Discount ,DiscountInBaseCurrency = @DiscountInBaseCurrency ,Addition = @Addition ,AdditionInBaseCurrency = @AdditionInBaseCurrency ,Tax = @Tax ,TaxInBaseCurrency = @TaxInBaseCurrency ,Duty = @Duty ,DutyInBaseCurrency = @DutyInBaseCurrency ,NetPriceInBaseCurrency = @NetPriceInBaseCurrency ,Rate = @Rate ,LastModifier = @LastModifier ,LastModificationDate = @LastModificationDate ,Closed = @Closed ,FiscalYearRef = @FiscalYearRef WHERE QuotationID = @QuotationID";
                     if(quotation.Date == null)
                     {
                         quotation.Date = DateTime.Now.Date;
@@ -91,8 +96,9 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         quotation.Rate=(decimal)sw;
                     }
                     // The ID and Number are taken from the stored row, not from the request, so an
-                    // edit never renumbers a quotation. The fiscal year and the other fields come
-                    // from the request as given.
+                    // edit never renumbers a quotation. A missing fiscal year keeps the stored one,
+                    // NetPriceInBaseCurrency is rebuilt from the amounts times Rate, and the other
+                    // fields come from the request as given.
                     var dataModelQuotation = new DataModelsCreateQuotation
                     {
                         QuotationID = edit_quotation.QuotationID,
@@ -110,6 +116,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         DutyInBaseCurrency = quotation.DutyInBaseCurrency,
                         Date = quotation.Date.Value.Date,
                         Rate = quotation.Rate,
+                        NetPriceInBaseCurrency = (quotation.Price + quotation.Tax + quotation.Duty + quotation.Addition - quotation.Discount) * (quotation.Rate ?? 1),
                         TaxInBaseCurrency = quotation.TaxInBaseCurrency,
                         PriceInBaseCurrency = quotation.PriceInBaseCurrency,
                         ExpirationDate = quotation.ExpirationDate.Value.Date,
@@ -119,7 +126,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         Number = edit_quotation.Number,
                         CustomerRealName = quotation.CustomerRealName,
                         PartyAddressRef = quotation.PartyAddressRef == null ? edit_quotation.PartyAddressRef : quotation.PartyAddressRef,
-                        FiscalYearRef = quotation.FiscalYearRef,
+                        FiscalYearRef = quotation.FiscalYearRef ?? edit_quotation.FiscalYearRef,
                         SaleTypeRef = quotation.SaleTypeRef
                     };
 
@@ -325,7 +332,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         DeliveryLocationRef = 1,
                         LastModificationDate = DateTime.Now,
                         LastModifier = quotation.Creator ?? 1,
-                        NetPriceInBaseCurrency = quotation.Price + quotation.Tax + quotation.Duty + quotation.Addition - quotation.Discount,
+                        NetPriceInBaseCurrency = (quotation.Price + quotation.Tax + quotation.Duty + quotation.Addition - quotation.Discount) * (quotation.Rate ?? 1),
                         PartyAddressRef = quotation.PartyAddressRef,
                         PaymentRef = null,
                         ReceiptRef = null,
@@ -344,7 +351,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     //* End Quotation
                     //* Start Quotation Items
 
-                    foreach (DataModelsCreateQuotationItem item in items)
+                    foreach (DataModelsCreateQuotationItem item in items ?? [])
                     {
                         if (item.TracingRef <= 0) { item.TracingRef = null; }
                         if (item.SecondaryQuantity <= 0) { item.SecondaryQuantity = null; }
@@ -555,8 +562,8 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
             {
                 string query = "SELECT * FROM SLS.Quotation WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear)";
                 var conditions = new List<string>();
-                // Filters are OR-ed, not AND-ed. Example: customer 12 together with number 5
-                // returns all of customer 12's quotations plus quotation 5.
+                // Filters are AND-ed. Example: customer 12 together with number 5 returns
+                // quotation 5 only if it belongs to customer 12.
                 if (quotation.CustomerPattyRef > 0)
                     conditions.Add("CustomerPartyRef = @CustomerPartyRef");
                 // Placeholder texts and "0" count as no code. The code's party is compared with
@@ -570,7 +577,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                 // Without any filter, every quotation of the year is returned, page by page.
                 if (conditions.Any())
                 {
-                    query += " AND (" + string.Join(" OR ", conditions) + ")";
+                    query += " AND (" + string.Join(" AND ", conditions) + ")";
                 }
                 // لیست امن برای مرتب‌سازی (جلوگیری از SQL Injection)
                 var allowedSortBy = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -673,15 +680,14 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         {
                             foreach (var item in model.QuotationItem)
                             {
-                                // Invoice PriceInBaseCurrency takes the line's net base price, and
-                                // NetPrice takes the plain price. Discount is taken from
-                                // AggregateAmountPercentDiscount.
+                                // Invoice NetPrice takes the line's net base price, which the invoice
+                                // stores as its NetPriceInBaseCurrency.
                                 items.Add(new DataModelsCreateInvoiceItem
                                 {
                                     Tax = item.Tax,
                                     Price = item.Price,
-                                    PriceInBaseCurrency = item.NetPriceInBaseCurrency,
-                                    Discount = item.AggregateAmountPercentDiscount,
+                                    PriceInBaseCurrency = item.PriceInBaseCurrency,
+                                    Discount = item.Discount,
                                     DiscountInBaseCurrency = item.DiscountInBaseCurrency,
                                     Addition = item.Addition,
                                     AdditionInBaseCurrency = item.AdditionInBaseCurrency,
@@ -690,7 +696,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                                     DutyInBaseCurrency = item.DutyInBaseCurrency,
                                     Rate = item.Rate,
                                     Description = item.Description,
-                                    NetPrice = item.Price,
+                                    NetPrice = item.NetPriceInBaseCurrency,
                                     CustomerDiscount = item.CustomerDiscount,
                                     CustomerDiscountRate = item.CustomerDiscountRate,
                                     Fee = item.Fee,
@@ -711,10 +717,10 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         int newQuotationId = await _invoiceService.CreateInvoiceAsync(new DataModelsCreateInvoice
                         {
                             Number = null,
-                            Addition = 0,
-                            AdditionInBaseCurrency = 0,
+                            Addition = model.Addition,
+                            AdditionInBaseCurrency = model.AdditionInBaseCurrency,
                             Creator = 1,
-                            CurrencyRef = 1,
+                            CurrencyRef = model.CurrencyRef,
                             CustomerPartyCode = "",
                             CustomerPartyIdentificationCode = "",
                             CustomerPartyRef = (int)model.CustomerPartyRef,
@@ -731,7 +737,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                             NetPrice = model.NetPriceInBaseCurrency,
                             Price = model.Price,
                             PartyAddressRef = model.PartyAddressRef,
-                            PriceInBaseCurrency = model.NetPriceInBaseCurrency,
+                            PriceInBaseCurrency = model.PriceInBaseCurrency,
                             QuotationRef = model.QuotationID,
                             Rate = model.Rate,
                             SaleTypeRef = model.SaleTypeRef,

@@ -43,8 +43,8 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
             {
                 // Edit scope is the latest fiscal year only, by highest FiscalYearId. A row
                 // matches on its ID or on its Number, so an ID that is not found can still pick up
-                // a return that has the same number.
-                string query = "SELECT * FROM SLS.ReturnedInvoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (ReturnedInvoiceID = @ReturnedInvoiceID OR Number = @Number)";
+                // a return that has the same number; a row with the ID comes first.
+                string query = "SELECT * FROM SLS.ReturnedInvoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (ReturnedInvoiceID = @ReturnedInvoiceID OR Number = @Number) ORDER BY CASE WHEN ReturnedInvoiceID = @ReturnedInvoiceID THEN 0 ELSE 1 END";
 
                 DataModelsGetReturnedInvoice edit_Invoice = await connection.QueryFirstOrDefaultAsync<DataModelsGetReturnedInvoice>(
                     query,
@@ -60,12 +60,20 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     {
                         throw new Exception("هیچ سطری جهت ویرایش وجود ندارد");
                     }
+                    // The customer is resolved as on insert: ref, DL code, phone, then
+                    // identification code.
+                    if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where DLRef = (SELECT DLId FROM ACC.DL WHERE Code = @Code)", new { Code = Invoice.CustomerPartyCode }, transaction); }
+                    if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where PartyId = (SELECT PartyRef FROM GNR.PartyPhone WHERE Phone = @Phone)", new { Phone = Invoice.CustomerPartyPhone }, transaction); }
+                    if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { Invoice.CustomerPartyRef = connection.QueryFirstOrDefault<int?>("SELECT PartyId FROM GNR.Party Where IdentificationCode = @IdentificationCode", new { IdentificationCode = Invoice.CustomerPartyIdentificationCode }, transaction); }
+                    if (Invoice.CustomerPartyRef == null || Invoice.CustomerPartyRef <= 0) { throw new Exception("طرف حساب فاکتور یافت نشد"); }
 
-                    const string updateQuery = @"UPDATE [SLS].[ReturnedInvoice] SET CustomerPartyRef = @CustomerPartyRef ,CustomerRealName = @CustomerRealName ,CustomerRealName_En = @CustomerRealName ,SaleTypeRef = @SaleTypeRef ,PartyAddressRef = @PartyAddressRef ,Number = @Number ,[Date] = @Date ,CurrencyRef = @CurrencyRef ,Price = @Price ,PriceInBaseCurrency = @PriceInBaseCurrency ,Discount = @Discount ,DiscountInBaseCurrency = @DiscountInBaseCurrency ,Addition = @Addition ,AdditionInBaseCurrency = @AdditionInBaseCurrency ,Tax = @Tax ,TaxInBaseCurrency = @TaxInBaseCurrency ,Duty = @Duty ,DutyInBaseCurrency = @DutyInBaseCurrency ,Rate = @Rate ,LastModifier = @LastModifier ,LastModificationDate = @LastModificationDate ,FiscalYearRef = @FiscalYearRef WHERE ReturnedInvoiceID = @ReturnedInvoiceID";
+                    const string updateQuery = @"UPDATE [SLS].[ReturnedInvoice] SET CustomerPartyRef = @CustomerPartyRef ,CustomerRealName = @CustomerRealName ,CustomerRealName_En = @CustomerRealName ,SaleTypeRef = @SaleTypeRef ,PartyAddressRef = @PartyAddressRef ,Number = @Number ,[Date] = @Date ,CurrencyRef = @CurrencyRef ,Price = @Price ,PriceInBaseCurrency = @PriceInBaseCurrency ,Discount = @Discount ,DiscountInBaseCurrency = @DiscountInBaseCurrency ,Addition = @Addition ,AdditionInBaseCurrency = @AdditionInBaseCurrency ,Tax = @Tax ,TaxInBaseCurrency = @TaxInBaseCurrency ,Duty = @Duty ,DutyInBaseCurrency = @DutyInBaseCurrency ,NetPriceInBaseCurrency = @NetPrice ,Rate = @Rate ,LastModifier = @LastModifier ,LastModificationDate = @LastModificationDate ,FiscalYearRef = @FiscalYearRef WHERE ReturnedInvoiceID = @ReturnedInvoiceID";
 
-                    // Number is kept from the stored row, so an edit never renumbers a return. A
-                    // stored PartyAddressRef wins over the caller's value, so the caller's address
-                    // applies only when the stored one is null.
+                    // Number is kept from the stored row, so an edit never renumbers a return, and a
+                    // fiscal year left out keeps the stored one. A stored PartyAddressRef wins over
+                    // the caller's value, so the caller's address applies only when the stored one
+                    // is null. NetPriceInBaseCurrency takes NetPrice, or the amounts times Rate when
+                    // it is left out.
                     DataModelsCreateReturnedInvoice editModel = new DataModelsCreateReturnedInvoice
                     {
                         ReturnedInvoiceId = edit_Invoice.ReturnedInvoiceID,
@@ -89,15 +97,14 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                         Duty = Invoice.Duty,
                         Number = edit_Invoice.Number,
                         CustomerRealName = Invoice.CustomerRealName,
-                        NetPrice = Invoice.NetPrice,
+                        NetPrice = Invoice.NetPrice ?? ((Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0)) * (Invoice.Rate ?? 1),
                         PartyAddressRef = edit_Invoice.PartyAddressRef ?? Invoice.PartyAddressRef,
-                        FiscalYearRef = Invoice.FiscalYearRef,
+                        FiscalYearRef = Invoice.FiscalYearRef ?? edit_Invoice.FiscalYearRef,
                         SaleTypeRef = Invoice.SaleTypeRef
                     };
 
-                    // Unlike the insert path, this update does not resolve the customer from code,
-                    // phone or identification code. CustomerPartyRef is written exactly as given,
-                    // including null. The English name column reuses CustomerRealName.
+                    // CustomerPartyRef is the one resolved above. The English name column reuses
+                    // CustomerRealName.
                     var parameters = new DynamicParameters(editModel);
                     // The caller's Creator is recorded as the modifier. Creator itself is not in
                     // the UPDATE, so the original creator stays.
@@ -227,14 +234,14 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                         transaction
                     );
 
-            // A number is generated on every insert, even when the caller supplies one. It is used
-            // only if Invoice.Number is null or not positive. FiscalYearRef defaults to 1 here and
-            // in the header.
+            // A number is generated on every insert, even when the caller supplies one: the next
+            // after the highest return number. It is used only if Invoice.Number is null or not
+            // positive. FiscalYearRef defaults to 1 here and in the header.
             int newReturnedInvoiceNumber = await _idGenerationRepository.GenerateNumberAsync(
                 connection,
                 transaction,
                 "SG.Sales.InvoiceManagement.Common.InvoiceRow",
-                "SLS.Invoice",
+                "SLS.ReturnedInvoice",
                 Invoice.Number,
                 Invoice.FiscalYearRef ?? 1,
                 Invoice.SaleTypeRef,
@@ -338,7 +345,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                 CustomerRealName_En = Invoice.CustomerRealName,
                 LastModificationDate = DateTime.Now,
                 LastModifier = Invoice.Creator ?? 1,
-                NetPriceInBaseCurrency = (Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0),
+                NetPriceInBaseCurrency = ((Invoice.Price ?? 0) + (Invoice.Tax ?? 0) + (Invoice.Duty ?? 0) + (Invoice.Addition ?? 0) - (Invoice.Discount ?? 0)) * (Invoice.Rate ?? 1),
                 PartyAddressRef = Invoice.PartyAddressRef,
                 Version = 1,
                 Description = Invoice.Description ?? "",
@@ -553,9 +560,9 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
             }
             if (availableParameterQuery.Any())
             {
-                // Filters are combined with OR, not AND, so any one matching criterion includes a
-                // row. With no filters, every return in the year is listed.
-                query += " AND (" + string.Join(" OR ", availableParameterQuery) + ")";
+                // Filters are combined with AND, so a row must match every criterion. With no
+                // filters, every return in the year is listed.
+                query += " AND (" + string.Join(" AND ", availableParameterQuery) + ")";
             }
             // Only these whitelisted names are placed into ORDER BY, because column names cannot
             // be passed as parameters. Anything unknown, including null, sorts by

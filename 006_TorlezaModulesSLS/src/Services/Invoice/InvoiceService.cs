@@ -70,27 +70,26 @@ namespace Torleza.Modules.SLS.Services.Invoice
             if (Invoice.CurrencyRef is null or <= 0)
                 Invoice.CurrencyRef = d.CurrencyRef;
 
-            // A missing rate becomes 1, which is what makes the base-currency copies below equal
-            // to the raw amounts.
+            // A missing rate becomes 1, so the base-currency amounts below equal the raw amounts.
             if (Invoice.Rate is null or <= 0)
                 Invoice.Rate = rate;
 
-            // Copies the amount unchanged without applying Rate, so with a rate of 3 and a price
-            // of 100 the base price is still 100.
+            // Converts the amount by Rate, so with a rate of 3 and a price of 100 the base price
+            // is 300.
             if (Invoice.PriceInBaseCurrency is null or <= 0)
-                Invoice.PriceInBaseCurrency = Invoice.Price;
+                Invoice.PriceInBaseCurrency = Invoice.Price * Invoice.Rate;
 
             if (Invoice.DiscountInBaseCurrency is null or <= 0)
-                Invoice.DiscountInBaseCurrency = Invoice.Discount;
+                Invoice.DiscountInBaseCurrency = Invoice.Discount * Invoice.Rate;
 
             if (Invoice.DutyInBaseCurrency is null or <= 0)
-                Invoice.DutyInBaseCurrency = Invoice.Duty;
+                Invoice.DutyInBaseCurrency = Invoice.Duty * Invoice.Rate;
 
             if (Invoice.TaxInBaseCurrency is null or <= 0)
-                Invoice.TaxInBaseCurrency = Invoice.Tax;
+                Invoice.TaxInBaseCurrency = Invoice.Tax * Invoice.Rate;
 
             if (Invoice.AdditionInBaseCurrency is null or <= 0)
-                Invoice.AdditionInBaseCurrency = Invoice.Addition;
+                Invoice.AdditionInBaseCurrency = Invoice.Addition * Invoice.Rate;
 
             if (Invoice.SLRef is null or <= 0)
                 Invoice.SLRef = d.SLRef;

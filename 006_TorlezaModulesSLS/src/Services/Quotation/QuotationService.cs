@@ -80,21 +80,21 @@ namespace Torleza.Modules.SLS.Services.Quotation
             if (quotation.Rate is null or <= 0)
                 quotation.Rate = rate;
 
-            // Copies without applying Rate, as for invoices.
+            // Converts by Rate, as for invoices.
             if (quotation.PriceInBaseCurrency is null or <= 0)
-                quotation.PriceInBaseCurrency = quotation.Price;
+                quotation.PriceInBaseCurrency = quotation.Price * quotation.Rate;
 
             if (quotation.DiscountInBaseCurrency is null or <= 0)
-                quotation.DiscountInBaseCurrency = quotation.Discount;
+                quotation.DiscountInBaseCurrency = quotation.Discount * quotation.Rate;
 
             if (quotation.DutyInBaseCurrency is null or <= 0)
-                quotation.DutyInBaseCurrency = quotation.Duty;
+                quotation.DutyInBaseCurrency = quotation.Duty * quotation.Rate;
 
             if (quotation.TaxInBaseCurrency is null or <= 0)
-                quotation.TaxInBaseCurrency = quotation.Tax;
+                quotation.TaxInBaseCurrency = quotation.Tax * quotation.Rate;
 
             if (quotation.AdditionInBaseCurrency is null or <= 0)
-                quotation.AdditionInBaseCurrency = quotation.Addition;
+                quotation.AdditionInBaseCurrency = quotation.Addition * quotation.Rate;
         }
 
         /// <summary>

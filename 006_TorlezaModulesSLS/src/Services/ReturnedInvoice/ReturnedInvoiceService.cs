@@ -65,21 +65,21 @@ namespace Torleza.Modules.SLS.Services.ReturnedInvoice
             if (Invoice.Rate is null or <= 0)
                 Invoice.Rate = rate;
 
-            // Base-currency amounts are copied without conversion by Rate, as for invoices.
+            // Base-currency amounts are converted by Rate, as for invoices.
             if (Invoice.PriceInBaseCurrency is null or <= 0)
-                Invoice.PriceInBaseCurrency = Invoice.Price;
+                Invoice.PriceInBaseCurrency = Invoice.Price * Invoice.Rate;
 
             if (Invoice.DiscountInBaseCurrency is null or <= 0)
-                Invoice.DiscountInBaseCurrency = Invoice.Discount;
+                Invoice.DiscountInBaseCurrency = Invoice.Discount * Invoice.Rate;
 
             if (Invoice.DutyInBaseCurrency is null or <= 0)
-                Invoice.DutyInBaseCurrency = Invoice.Duty;
+                Invoice.DutyInBaseCurrency = Invoice.Duty * Invoice.Rate;
 
             if (Invoice.TaxInBaseCurrency is null or <= 0)
-                Invoice.TaxInBaseCurrency = Invoice.Tax;
+                Invoice.TaxInBaseCurrency = Invoice.Tax * Invoice.Rate;
 
             if (Invoice.AdditionInBaseCurrency is null or <= 0)
-                Invoice.AdditionInBaseCurrency = Invoice.Addition;
+                Invoice.AdditionInBaseCurrency = Invoice.Addition * Invoice.Rate;
 
             if (Invoice.SLRef is null or <= 0)
                 Invoice.SLRef = d.SLRef;
