@@ -24,7 +24,7 @@ namespace Torleza.Tests.INV
         public async Task A_delivery_with_two_lines_is_numbered_read_back_and_deleted_by_id_and_by_number()
         {
             object Delivery( string description ) => new { inventoryDelivery = new { stockRef = 1, receiverDLRef = 1, type = 1, description,
-                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 7m, price = 500m, description = "ردیف", itemDescription = "پیچ" }, new { itemRef = 2, quantity = 1.5m, price = 900m, description = "", itemDescription = "" } } } };
+                inventoryDeliveryItem = new[] { new { itemRef = 1, quantity = 7m, price = 500m, tracingRef = 3, description = "ردیف", itemDescription = "پیچ" }, new { itemRef = 2, quantity = 1.5m, price = 900m, tracingRef = 0, description = "", itemDescription = "" } } } };
             var id = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله یکم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
             var second = ( await Ok( "InventoryDelivery/Save", Delivery( "حواله دوم" ) ) ).GetProperty( "inventoryDeliveryID" ).GetInt32();
 
@@ -35,6 +35,7 @@ namespace Torleza.Tests.INV
             Assert.Equal( new[] { 500m, 900m }, Column( delivery, "inventoryDeliveryItem", "price" ) );
             Assert.Equal( new[] { 7m, 1.5m }, Column( delivery, "inventoryDeliveryItem", "remainingQuantity" ) );
             Assert.Equal( "ردیف", delivery.GetProperty( "inventoryDeliveryItem" )[0].GetProperty( "description" ).GetString() );
+            Assert.Equal( 3, delivery.GetProperty( "inventoryDeliveryItem" )[0].GetProperty( "tracingRef" ).GetInt32() );
             var number = delivery.GetProperty( "number" ).GetInt32();
             Assert.Equal( second, ( await Single( "InventoryDelivery", "inventoryDelivery", new { number = number + 1, take = 10, skip = 0 } ) ).GetProperty( "inventoryDeliveryID" ).GetInt32() );
 

@@ -103,7 +103,7 @@ public class InventoryDeliveryService : IInventoryDeliveryService
 
             item.SecondaryQuantity ??= default;
 
-            // The cleaned TracingRef is not copied: the stored item always gets TracingRef null.
+            // TracingRef is copied to the stored item, where a zero or negative one becomes null.
             item.TracingRef ??= default;
 
             item.Price ??= default;
@@ -121,7 +121,7 @@ public class InventoryDeliveryService : IInventoryDeliveryService
                 Quantity = item.Quantity,
                 Price = item.Price,
                 ItemRef = item.ItemRef,
-                TracingRef = null,
+                TracingRef = item.TracingRef,
                 SecondaryQuantity = item.SecondaryQuantity,
                 BaseInventoryDeliveryItem = item.BaseInventoryDeliveryItem,
                 RemainingSecondaryQuantity = item.RemainingSecondaryQuantity,
