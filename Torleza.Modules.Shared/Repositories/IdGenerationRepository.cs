@@ -88,10 +88,9 @@ namespace Torleza.Modules.Shared.Repositories
         public async Task<int> GenerateNumberNoEntityAsync( IDbConnection connection, IDbTransaction transaction, string targetTableName )
         {
 
-            var sqlBuilder = new StringBuilder( $"SELECT ISNULL(MAX(Number), 0) FROM {QuoteTableName( targetTableName )} WITH (UPDLOCK, ROWLOCK) WHERE 1=1" );
-            var queryparams = new DynamicParameters();
+            var sql = $"SELECT ISNULL(MAX(Number), 0) FROM {QuoteTableName( targetTableName )} WITH (UPDLOCK, ROWLOCK) WHERE 1=1";
 
-            var lastNumber = await connection.ExecuteScalarAsync<int?>( sqlBuilder.ToString(), queryparams, transaction );
+            var lastNumber = await connection.ExecuteScalarAsync<int?>( sql, transaction: transaction );
 
             return lastNumber.Value + 1;
         }
