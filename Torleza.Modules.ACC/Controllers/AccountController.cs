@@ -14,11 +14,11 @@ namespace Torleza.Modules.ACC.Controllers
     [Route("api/v1/[controller]/[action]")]
     public class AccountController : ControllerBase
     {
-        private readonly IAccountService _AccountService;
+        private readonly IAccountService _accountService;
 
-        public AccountController(IAccountService AccountService)
+        public AccountController(IAccountService accountService)
         {
-            _AccountService = AccountService;
+            _accountService = accountService;
         }
 
 
@@ -49,7 +49,7 @@ namespace Torleza.Modules.ACC.Controllers
 
             // No try/catch here, so a service exception is not wrapped in the uniform error
             // format.
-            var account = await _AccountService.GetAccountAsync(request);
+            var account = await _accountService.GetAccountAsync(request);
 
             // An empty or null result is reported as a failure, not as an empty success list.
             if (account != null && account.Count > 0)
