@@ -11,6 +11,6 @@ namespace Torleza.Modules.ACC.Repositories.Account
         /// <summary>
         /// Returns accounts matching the request's filter and paging.
         /// </summary>
-        Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest account);
+        Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest request);
     }
 }

@@ -13,6 +13,6 @@ namespace Torleza.Modules.ACC.Repositories.DL
         /// </summary>
         Task<int> InsertDLAsync(DataModelsCreateDL dl);
         Task<int> DeleteDLAsync(DataModelsDeleteDL dl);
-        Task<List<DataModelsGetDL>> GetDLAsync(GetDLRequest dl);
+        Task<List<DataModelsGetDL>> GetDLAsync(GetDLRequest request);
     }
 }

@@ -20,8 +20,8 @@ public class AccountService : IAccountService
     /// The request and the resulting list are passed through unchanged, so any filtering or
     /// validation happens in the repository.
     /// </summary>
-    public async Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest account)
+    public async Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest request)
     {
-        return await _accountRepository.GetAccountAsync(account);
+        return await _accountRepository.GetAccountAsync(request);
     }
 }

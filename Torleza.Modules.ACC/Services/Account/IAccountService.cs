@@ -12,6 +12,6 @@ namespace Torleza.Modules.ACC.Services.Account
         /// <summary>
         /// Returning null or an empty list makes the controller answer with an error.
         /// </summary>
-        Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest account);
+        Task<List<DataModelsGetAccount>> GetAccountAsync(GetAccountRequest request);
     }
 }

@@ -34,8 +34,8 @@ public class DLService : IDLService
     /// <summary>
     /// May return null, as the repository does; callers must handle both null and an empty list.
     /// </summary>
-    public async Task<List<DataModelsGetDL>?> GetDLAsync(GetDLRequest dl)
+    public async Task<List<DataModelsGetDL>?> GetDLAsync(GetDLRequest request)
     {
-        return await _dlRepository.GetDLAsync(dl);
+        return await _dlRepository.GetDLAsync(request);
     }
 }

@@ -14,6 +14,6 @@ namespace Torleza.Modules.ACC.Services.DL
         /// </summary>
         Task<int> CreateDLAsync(DataModelsCreateDL dl);
         Task<int> DeleteDLAsync(DataModelsDeleteDL dl);
-        Task<List<DataModelsGetDL>?> GetDLAsync(GetDLRequest dl);
+        Task<List<DataModelsGetDL>?> GetDLAsync(GetDLRequest request);
     }
 }
