@@ -36,14 +36,10 @@ namespace Torleza.Modules.ACC.Controllers
             if (request == null)
                 return BadRequest(ApiResponse<object>.FailResponse(404, "اطلاعات جستجو وارد نشده است"));
 
-            long take = request.Take;
-            long skip = request.Skip;
-
-            // Take must be at least 1 and Skip at least 0; both are widened to long before the
-            // check.
-            if (take <= 0)
+            // Take must be at least 1 and Skip at least 0.
+            if (request.Take <= 0)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "مقدار Take باید بزرگتر از صفر باشد"));
-            if (skip < 0)
+            if (request.Skip < 0)
                 return BadRequest(
                     ApiResponse<object>.FailResponse(500, "مقدار Skip نمی‌تواند منفی باشد"));
 

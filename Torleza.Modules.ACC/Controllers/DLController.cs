@@ -101,14 +101,11 @@ namespace Torleza.Modules.ACC.Controllers
             if (request == null)
                 return BadRequest(ApiResponse<object>.FailResponse(404, "درخواست نامعتبر است"));
 
-            long take = request.Take;
-            long skip = request.Skip;
-
             // Paging rule: Take at least 1, Skip not negative, checked before the service is
             // called.
-            if (take <= 0)
+            if (request.Take <= 0)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "Take باید بزرگتر از صفر باشد"));
-            if (skip < 0)
+            if (request.Skip < 0)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "Skip نمی‌تواند منفی باشد"));
 
             try

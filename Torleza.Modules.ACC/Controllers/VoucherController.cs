@@ -126,12 +126,10 @@ namespace Torleza.Modules.ACC.Controllers
             if (request == null)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "اطلاعات درخواست وارد نشده است"));
 
-            long take = request.Take;
-            long skip = request.Skip;
             // Take must be at least 1 and Skip at least 0.
-            if (take <= 0)
+            if (request.Take <= 0)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "Take باید بزرگتر از صفر باشد"));
-            if (skip < 0)
+            if (request.Skip < 0)
                 return BadRequest(ApiResponse<object>.FailResponse(500, "Skip نمی‌تواند منفی باشد"));
 
             var vouchers = await _voucherService.GetVoucherAsync(request);
