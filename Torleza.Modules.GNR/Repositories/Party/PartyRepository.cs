@@ -156,7 +156,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // Every pattern is sent even when its clause is absent, and an unused one is
                 // ignored. A null value becomes "%%", which matches any non-null text.
-                var get_party = await connection.QueryAsync<DataModelsGetParty>(
+                var parties = await connection.QueryAsync<DataModelsGetParty>(
                         sql,
                         new
                         {
@@ -175,7 +175,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     );
                 // An empty page is an error here, not an empty list, so a caller paging past the
                 // end gets an exception.
-                if (get_party.Any()) return get_party.ToList();
+                if (parties.Any()) return parties.ToList();
                 else throw new Exception("نوع فروشپ یافت نشد");
             }
             catch (Exception ex)
@@ -207,7 +207,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // The DL row must exist before the Party row, whose DLRef points at this id. Every
                 // id comes from the generator on this same connection and transaction.
-                var __dl__id = await _idGenerationRepository.GetNextIdAsync(
+                var dlId = await _idGenerationRepository.GetNextIdAsync(
                 "ACC.DL",
                 connection,
                 transaction);
@@ -219,7 +219,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 // Only Type 2 DL rows with a numeric Code count, and the highest plus one becomes
                 // the new code. Codes "00041", "7" and "AB" give 42, stored as "42" with no
                 // padding. With no numeric code the row is null and "00001" is used.
-                var __max_dl_code = await connection.QueryFirstOrDefaultAsync<GetPartyRequest>(max_DL_code, transaction: transaction);
+                var nextDlCode = await connection.QueryFirstOrDefaultAsync<GetPartyRequest>(max_DL_code, transaction: transaction);
 
                 // ConfigTypeParty picks the DL title. "NameFamilyPhone" gives "A B(P)" with P the
                 // phone, "NameFamilyCode" gives "A B(42)" with the new code, and anything else
@@ -233,11 +233,11 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     // ---------------------- نام و نام خانوادگی همراه با شماره تماس
                     await connection.ExecuteScalarAsync<string>(create_DL, new DL
                     {
-                        Code = __max_dl_code?.PartyCode ?? "00001",
+                        Code = nextDlCode?.PartyCode ?? "00001",
                         Version = 1,
                         CreationDate = DateTime.Now,
                         Creator = party.Creator ?? 1,
-                        DLId = __dl__id,
+                        DLId = dlId,
                         IsActive = true,
                         LastModificationDate = DateTime.Now,
                         LastModifier = party.Creator ?? 1,
@@ -256,20 +256,20 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     // ---------------------- // نام و نام خانوادگی همراه با کد طرف حساب
                     await connection.ExecuteScalarAsync<string>(create_DL, new DL
                     {
-                        Code = __max_dl_code?.PartyCode ?? "00001",
+                        Code = nextDlCode?.PartyCode ?? "00001",
                         Version = 1,
                         CreationDate = DateTime.Now,
                         Creator = party.Creator ?? 1,
-                        DLId = __dl__id,
+                        DLId = dlId,
                         IsActive = true,
                         LastModificationDate = DateTime.Now,
                         LastModifier = party.Creator ?? 1,
 
                         Title = LanguageConvertor.ArabicConvertor(
-                                        party.Name + " " + party.LastName + "(" + (__max_dl_code?.PartyCode ?? "00001") + ")"
+                                        party.Name + " " + party.LastName + "(" + (nextDlCode?.PartyCode ?? "00001") + ")"
                                     ),
                         Title_En = LanguageConvertor.ArabicConvertor(
-                                        party.Name + " " + party.LastName + "(" + (__max_dl_code?.PartyCode ?? "00001") + ")"
+                                        party.Name + " " + party.LastName + "(" + (nextDlCode?.PartyCode ?? "00001") + ")"
                                     ),
                         Type = 2
                     }, transaction: transaction);
@@ -279,11 +279,11 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     //===================== // نام و نام خانوادگی
                     await connection.ExecuteScalarAsync<string>(create_DL, new DL
                     {
-                        Code = __max_dl_code?.PartyCode ?? "00001",
+                        Code = nextDlCode?.PartyCode ?? "00001",
                         Version = 1,
                         CreationDate = DateTime.Now,
                         Creator = party.Creator ?? 1,
-                        DLId = __dl__id,
+                        DLId = dlId,
                         IsActive = true,
                         LastModificationDate = DateTime.Now,
                         LastModifier = party.Creator ?? 1,
@@ -301,7 +301,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 // Type 1 keeps the last name, while Type 2 stores LastName and LastName_En as
                 // null. Both are saved as customers with SubType 7. Any other Type throws after
                 // the DL insert, and the rollback on dispose undoes that insert.
-                var __party__id = await _idGenerationRepository.GetNextIdAsync(
+                var partyId = await _idGenerationRepository.GetNextIdAsync(
                     "GNR.Party",
                     connection,
                     transaction);
@@ -309,16 +309,16 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // -------- ورژن فروشپ
                 var version_query = "SELECT TOP(1)  CONCAT(Major, '.', Minor, '.', Build, '.', Revision) AS Version FROM FMK.[Version] ORDER BY VersionID DESC";
-                var __ver_query = await connection.QueryFirstOrDefaultAsync<string>(version_query, transaction: transaction);
+                var databaseVersion = await connection.QueryFirstOrDefaultAsync<string>(version_query, transaction: transaction);
 
                 // With no FMK.Version row, creation stops here, before the Party insert.
-                if (__ver_query == null) { throw new Exception("ورژن پیدا نشد"); }
+                if (databaseVersion == null) { throw new Exception("ورژن پیدا نشد"); }
 
                 // The version is the four parts joined with dots and compared part by part. Major 5,
                 // Minor 10, Build 3 and Revision 1 give 5.10.3.1, which is not above 6.0.0.0, so the
                 // shorter insert is used. Only the newer insert writes IsPurchasingAgent and the
                 // quantity-credit columns.
-                if (Version.Parse(__ver_query) > new Version(6, 0, 0, 0))
+                if (Version.Parse(databaseVersion) > new Version(6, 0, 0, 0))
                 {
                     var create_party = "INSERT INTO [GNR].[Party] ([PartyId] ,[Type] ,[SubType] ,[Name] ,[LastName] ,[Name_En] ,[LastName_En] ,[EconomicCode] ,[IdentificationCode] ,[RegistrationCode] ,[Website] ,[Email] ,[DLRef] ,[IsInBlacklist] ,[IsVendor] ,[VendorGroupingRef] ,[IsBroker] ,[CommissionRate] ,[BrokerOpeningBalance] ,[BrokerOpeningBalanceType] ,[IsEmployee] ,[IsCustomer] ,[SalespersonPartyRef] ,[DiscountRate] ,[MaximumCredit] ,[CustomerGroupingRef] ,[CustomerCategoryForTax] ,[BirthDate] ,[MarriageDate] ,[Version] ,[Creator] ,[CreationDate] ,[LastModifier] ,[LastModificationDate] ,[HasCredit] ,[CreditCheckingType] ,[CustomerRemaining] ,[BrokerGroupingRef] ,[Guid] ,[PassportNumber] ,[IsPurchasingAgent] ,[MaximumQuantityCredit] ,[HasQuantityCredit] ,[QuantityCreditCheckingType]) VALUES (@PartyId ,@Type ,@SubType ,@Name ,@LastName ,@Name_En ,@LastName_En ,@EconomicCode ,@IdentificationCode ,@RegistrationCode ,@Website ,@Email ,@DLRef ,@IsInBlacklist ,@IsVendor ,@VendorGroupingRef ,@IsBroker ,@CommissionRate ,@BrokerOpeningBalance ,@BrokerOpeningBalanceType ,@IsEmployee ,@IsCustomer ,@SalespersonPartyRef ,@DiscountRate ,@MaximumCredit ,@CustomerGroupingRef ,@CustomerCategoryForTax ,@BirthDate ,@MarriageDate ,@Version ,@Creator ,@CreationDate ,@LastModifier ,@LastModificationDate ,@HasCredit ,@CreditCheckingType ,@CustomerRemaining ,@BrokerGroupingRef ,@Guid ,@PassportNumber ,@IsPurchasingAgent ,@MaximumQuantityCredit ,@HasQuantityCredit ,@QuantityCreditCheckingType)";
 
@@ -326,7 +326,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<string>(create_party, new Models.Party.Party
                         {
-                            PartyId = __party__id,
+                            PartyId = partyId,
                             Version = 1,
                             CustomerGroupingRef = null,
                             Name = LanguageConvertor.ArabicConvertor(party.Name),
@@ -343,7 +343,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                             CreditCheckingType = 3,
                             CustomerCategoryForTax = 2,
                             CustomerRemaining = null,
-                            DLRef = __dl__id,
+                            DLRef = dlId,
                             DiscountRate = 0.0m,
                             EconomicCode = party.EconomicCode,
                             Email = null,
@@ -376,7 +376,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<string>(create_party, new Models.Party.Party
                         {
-                            PartyId = __party__id,
+                            PartyId = partyId,
                             Version = 1,
                             CustomerGroupingRef = null,
                             Name = LanguageConvertor.ArabicConvertor(party.Name),
@@ -393,7 +393,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                             CreditCheckingType = 3,
                             CustomerCategoryForTax = 2,
                             CustomerRemaining = null,
-                            DLRef = __dl__id,
+                            DLRef = dlId,
                             DiscountRate = 0.0m,
                             EconomicCode = party.EconomicCode,
                             Email = null,
@@ -437,7 +437,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<string>(create_party, new Models.Party.Party
                         {
-                            PartyId = __party__id,
+                            PartyId = partyId,
                             Version = 1,
                             CustomerGroupingRef = null,
                             Name = LanguageConvertor.ArabicConvertor(party.Name),
@@ -454,7 +454,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                             CreditCheckingType = 3,
                             CustomerCategoryForTax = 2,
                             CustomerRemaining = null,
-                            DLRef = __dl__id,
+                            DLRef = dlId,
                             DiscountRate = 0.0m,
                             EconomicCode = party.EconomicCode,
                             Email = null,
@@ -483,7 +483,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<string>(create_party, new Models.Party.Party
                         {
-                            PartyId = __party__id,
+                            PartyId = partyId,
                             Version = 1,
                             CustomerGroupingRef = null,
                             Name = LanguageConvertor.ArabicConvertor(party.Name),
@@ -500,7 +500,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                             CreditCheckingType = 3,
                             CustomerCategoryForTax = 2,
                             CustomerRemaining = null,
-                            DLRef = __dl__id,
+                            DLRef = dlId,
                             DiscountRate = 0.0m,
                             EconomicCode = party.EconomicCode,
                             Email = null,
@@ -534,7 +534,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 if (!string.IsNullOrEmpty(party.Phone) && party.Phone.Length == 11)
                 {
 
-                    var __party_phone_id = await _idGenerationRepository.GetNextIdAsync(
+                    var partyPhoneId = await _idGenerationRepository.GetNextIdAsync(
                     "GNR.PartyPhone",
                     connection,
                     transaction);
@@ -547,8 +547,8 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         Type = 2,
                         Phone = party.Phone,
                         IsMain = 1,
-                        PartyPhoneId = __party_phone_id,
-                        PartyRef = __party__id
+                        PartyPhoneId = partyPhoneId,
+                        PartyRef = partyId
 
                     }, transaction: transaction);
                 }
@@ -558,7 +558,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 if (!string.IsNullOrEmpty(party.Address) && party.Address.Length > 5)
                 {
 
-                    var __party_address_id = await _idGenerationRepository.GetNextIdAsync(
+                    var partyAddressId = await _idGenerationRepository.GetNextIdAsync(
                     "GNR.PartyAddress",
                     connection,
                     transaction);
@@ -571,7 +571,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         Type = 6,
                         Address = LanguageConvertor.ArabicConvertor(party.Address),
                         Title = null,
-                        PartyRef = __party__id,
+                        PartyRef = partyId,
                         IsMain = 1,
                         Guid = null,
                         Adress_En = LanguageConvertor.ArabicConvertor(party.Address),
@@ -579,7 +579,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         Latitude = null,
                         LocationRef = party.LocationRef,
                         Longitude = null,
-                        PartyAddressId = __party_address_id,
+                        PartyAddressId = partyAddressId,
                         ZipCode = party.ZipCode,
                     }, transaction: transaction);
                 }
@@ -588,7 +588,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // Every new party gets an ExtraData row, linked through EntityRef under this fixed
                 // entity type name.
-                var __extra__data__id = await _idGenerationRepository.GetNextIdAsync(
+                var extraDataId = await _idGenerationRepository.GetNextIdAsync(
                     "FMK.ExtraData",
                     connection,
                     transaction);
@@ -598,9 +598,9 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 await connection.ExecuteScalarAsync<string>(create_extra_data, new ExtraData
                 {
                     Version = 1,
-                    EntityRef = __party__id,
+                    EntityRef = partyId,
                     EntityTypeName = "SG.General.PartyManagement.Common.DsParty",
-                    ExtraDataID = __extra__data__id
+                    ExtraDataID = extraDataId
                 }, transaction: transaction);
 
                 // Commit comes only after the DL, Party, optional phone and address, and ExtraData
@@ -609,7 +609,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
 
 
-                return __party__id;
+                return partyId;
             }
             else
             {
@@ -620,9 +620,9 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // The lookup and every update below share one transaction. A missing party returns
                 // 0 with nothing written.
-                var __party_info = await connection.QueryFirstOrDefaultAsync<DataModelsGetParty>(get_party_info, new { PartyId = party.PartyId }, transaction: transaction);
+                var partyInfo = await connection.QueryFirstOrDefaultAsync<DataModelsGetParty>(get_party_info, new { PartyId = party.PartyId }, transaction: transaction);
 
-                if (__party_info != null)
+                if (partyInfo != null)
                 {
                     // تغییر نام برای طرف حساب
 
@@ -632,7 +632,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
                     {
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
-                            __party_info.DLRef,
+                            partyInfo.DLRef,
                             Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName + "(" + party.Phone + ")")
                         }, transaction: transaction);
                     }
@@ -642,15 +642,15 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         // never allocates a new one. "00001" appears only when that code is null.
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
-                            __party_info.DLRef,
-                            Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName + "(" + (__party_info?.Code ?? "00001") + ")")
+                            partyInfo.DLRef,
+                            Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName + "(" + (partyInfo?.Code ?? "00001") + ")")
                         }, transaction: transaction);
                     }
                     else
                     {
                         await connection.ExecuteScalarAsync<int?>(update_dl, new
                         {
-                            __party_info.DLRef,
+                            partyInfo.DLRef,
                             Title = LanguageConvertor.ArabicConvertor(party.Name + " " + party.LastName)
                         }, transaction: transaction);
                     }
@@ -718,7 +718,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
 
 
-                    return __party_info.PartyId;
+                    return partyInfo.PartyId;
 
 
                 }
@@ -746,18 +746,18 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 ? "SELECT PartyId FROM GNR.Party WHERE PartyId = @PartyId"
                 : "SELECT GNR.Party.PartyId FROM GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId WHERE ACC.DL.Type = 2 AND ISNUMERIC(ACC.DL.Code) = 1 AND CAST(ACC.DL.Code AS INT) = @Number";
 
-            var __party_id = await connection.QueryFirstOrDefaultAsync<int?>(get_party_id, new { party.PartyId, party.Number }, transaction: transaction);
+            var partyId = await connection.QueryFirstOrDefaultAsync<int?>(get_party_id, new { party.PartyId, party.Number }, transaction: transaction);
 
-            if (__party_id == null)
+            if (partyId == null)
                 return 0;
 
-            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyPhone] WHERE PartyRef = @PartyId", new { PartyId = __party_id }, transaction);
-            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyAddress] WHERE PartyRef = @PartyId", new { PartyId = __party_id }, transaction);
-            await connection.ExecuteAsync("DELETE FROM [GNR].[Party] WHERE PartyId = @PartyId", new { PartyId = __party_id }, transaction);
+            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyPhone] WHERE PartyRef = @PartyId", new { PartyId = partyId }, transaction);
+            await connection.ExecuteAsync("DELETE FROM [GNR].[PartyAddress] WHERE PartyRef = @PartyId", new { PartyId = partyId }, transaction);
+            await connection.ExecuteAsync("DELETE FROM [GNR].[Party] WHERE PartyId = @PartyId", new { PartyId = partyId }, transaction);
 
             transaction.Commit();
 
-            return (int)__party_id;
+            return (int)partyId;
         }
     }
 }
