@@ -16,7 +16,7 @@ namespace Torleza.Modules.GNR.Repositories.Currency
             _dbConnectionFactory = dbConnectionFactory;
         }
 
-        public async Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest Currency)
+        public async Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest currency)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -26,9 +26,9 @@ namespace Torleza.Modules.GNR.Repositories.Currency
                          "FROM GNR.Currency " +
                          "WHERE CurrencyId > 0";
 
-            if (Currency.CurrencyId is > 0)
+            if (currency.CurrencyId is > 0)
                 AQuery += " AND CurrencyId = @CurrencyId";
-            else if (!string.IsNullOrWhiteSpace(Currency.Search))
+            else if (!string.IsNullOrWhiteSpace(currency.Search))
                 AQuery += " AND Title LIKE @Search";
 
             var SortableColumns =
@@ -38,20 +38,20 @@ namespace Torleza.Modules.GNR.Repositories.Currency
                     ["Title"] = "Title"
                 };
 
-            var SortColumn = SortableColumns.TryGetValue(Currency.SortBy ?? "", out var col)
+            var SortColumn = SortableColumns.TryGetValue(currency.SortBy ?? "", out var col)
                 ? col
                 : "CurrencyId";
 
-            var Direction = Currency.SortDesc ? "DESC" : "ASC";
+            var Direction = currency.SortDesc ? "DESC" : "ASC";
 
             AQuery += $" ORDER BY {SortColumn} {Direction} OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
 
             var result = await connection.QueryAsync<DataModelsGetCurrency>(AQuery, new
             {
-                Currency.CurrencyId,
-                Search = $"%{LanguageConvertor.ArabicConvertor(Currency.Search)}%",
-                Skip = Currency.Skip ?? 0,
-                Take = Currency.Take ?? 50
+                currency.CurrencyId,
+                Search = $"%{LanguageConvertor.ArabicConvertor(currency.Search)}%",
+                Skip = currency.Skip ?? 0,
+                Take = currency.Take ?? 50
             });
 
             return result.ToList();

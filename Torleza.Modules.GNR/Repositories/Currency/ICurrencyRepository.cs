@@ -11,7 +11,7 @@ namespace Torleza.Modules.GNR.Repositories.Currency
         /// <summary>
         /// Returns a list for the given request; callers should handle an empty list.
         /// </summary>
-        Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest Currency);
+        Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest currency);
 
     }
 }

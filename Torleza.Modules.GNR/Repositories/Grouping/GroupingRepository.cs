@@ -16,7 +16,7 @@ namespace Torleza.Modules.GNR.Repositories.Grouping
             _dbConnectionFactory = dbConnectionFactory;
         }
 
-        public async Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest Grouping)
+        public async Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest grouping)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -26,9 +26,9 @@ namespace Torleza.Modules.GNR.Repositories.Grouping
                          "FROM GNR.Grouping " +
                          "WHERE GroupingId > 0";
 
-            if (Grouping.GroupingId is > 0)
+            if (grouping.GroupingId is > 0)
                 AQuery += " AND GroupingId = @GroupingId";
-            else if (!string.IsNullOrWhiteSpace(Grouping.Search))
+            else if (!string.IsNullOrWhiteSpace(grouping.Search))
                 AQuery += " AND Title LIKE @Search";
 
             var SortableColumns =
@@ -38,20 +38,20 @@ namespace Torleza.Modules.GNR.Repositories.Grouping
                     ["Title"] = "Title"
                 };
 
-            var SortColumn = SortableColumns.TryGetValue(Grouping.SortBy ?? "", out var col)
+            var SortColumn = SortableColumns.TryGetValue(grouping.SortBy ?? "", out var col)
                 ? col
                 : "GroupingId";
 
-            var Direction = Grouping.SortDesc ? "DESC" : "ASC";
+            var Direction = grouping.SortDesc ? "DESC" : "ASC";
 
             AQuery += $" ORDER BY {SortColumn} {Direction} OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
 
             var result = await connection.QueryAsync<DataModelsGetGrouping>(AQuery, new
             {
-                Grouping.GroupingId,
-                Search = $"%{LanguageConvertor.ArabicConvertor(Grouping.Search)}%",
-                Skip = Grouping.Skip ?? 0,
-                Take = Grouping.Take ?? 50
+                grouping.GroupingId,
+                Search = $"%{LanguageConvertor.ArabicConvertor(grouping.Search)}%",
+                Skip = grouping.Skip ?? 0,
+                Take = grouping.Take ?? 50
             });
 
             return result.ToList();

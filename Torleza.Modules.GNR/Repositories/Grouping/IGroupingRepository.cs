@@ -8,7 +8,7 @@ namespace Torleza.Modules.GNR.Repositories.Grouping
     /// </summary>
     public interface IGroupingRepository
     {
-        Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest Grouping);
+        Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest grouping);
 
     }
 }

@@ -8,7 +8,7 @@ namespace Torleza.Modules.GNR.Repositories.Location
     /// </summary>
     public interface ILocationRepository
     {
-        Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest Location);
+        Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest location);
 
     }
 }

@@ -16,7 +16,7 @@ namespace Torleza.Modules.GNR.Repositories.Location
             _dbConnectionFactory = dbConnectionFactory;
         }
 
-        public async Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest Location)
+        public async Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest location)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -26,9 +26,9 @@ namespace Torleza.Modules.GNR.Repositories.Location
                          "FROM GNR.Location " +
                          "WHERE LocationId > 0";
 
-            if (Location.LocationId is > 0)
+            if (location.LocationId is > 0)
                 AQuery += " AND LocationId = @LocationId";
-            else if (!string.IsNullOrWhiteSpace(Location.Search))
+            else if (!string.IsNullOrWhiteSpace(location.Search))
                 AQuery += " AND Title LIKE @Search";
 
             var SortableColumns =
@@ -38,20 +38,20 @@ namespace Torleza.Modules.GNR.Repositories.Location
                     ["Title"] = "Title"
                 };
 
-            var SortColumn = SortableColumns.TryGetValue(Location.SortBy ?? "", out var col)
+            var SortColumn = SortableColumns.TryGetValue(location.SortBy ?? "", out var col)
                 ? col
                 : "LocationId";
 
-            var Direction = Location.SortDesc ? "DESC" : "ASC";
+            var Direction = location.SortDesc ? "DESC" : "ASC";
 
             AQuery += $" ORDER BY {SortColumn} {Direction} OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
 
             var result = await connection.QueryAsync<DataModelsGetLocation>(AQuery, new
             {
-                Location.LocationId,
-                Search = $"%{LanguageConvertor.ArabicConvertor(Location.Search)}%",
-                Skip = Location.Skip ?? 0,
-                Take = Location.Take ?? 50
+                location.LocationId,
+                Search = $"%{LanguageConvertor.ArabicConvertor(location.Search)}%",
+                Skip = location.Skip ?? 0,
+                Take = location.Take ?? 50
             });
 
             return result.ToList();

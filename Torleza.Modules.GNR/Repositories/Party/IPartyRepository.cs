@@ -8,7 +8,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
         /// <summary>
         /// The request DTO filters the query, and results come back as data models.
         /// </summary>
-        Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest Party);
+        Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest party);
         /// <summary>
         /// Takes a data model rather than a DTO; the int result comes from the implementation.
         /// </summary>

@@ -33,7 +33,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
         /// Returns one page of parties joined to their DL code and title, optionally with the main
         /// phone and address. Throws when nothing matches.
         /// </summary>
-        public async Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest Party)
+        public async Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest party)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             // The factory may return a connection that is already open, so it is opened only when
@@ -49,7 +49,7 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // Query is matched exactly and case-sensitively. Null or any other value uses the
                 // default query, which joins the main phone for filtering but returns no phone or address.
-                switch (Party.Query)
+                switch (party.Query)
                 {
                     case "partyphone":
                         sql = @"SELECT GNR.Party.*, GNR.PartyPhone.Phone, ACC.DL.Code, ACC.DL.Title FROM GNR.Party INNER JOIN ACC.DL ON GNR.Party.DLRef = ACC.DL.DLId LEFT OUTER JOIN GNR.PartyPhone ON GNR.Party.PartyId = GNR.PartyPhone.PartyRef AND GNR.PartyPhone.IsMain = '1' WHERE GNR.Party.PartyID > 0";
@@ -69,14 +69,14 @@ namespace Torleza.Modules.GNR.Repositories.Party
                 var whereClauses = new List<string>();
 
                 // A positive PartyId replaces every other filter, Type included.
-                if (Party.PartyId > 0)
+                if (party.PartyId > 0)
                 {
                     whereClauses.Add("GNR.Party.PartyId = @PartyId");
                 }
                 else
                 {
                     // ---------- Search ----------
-                    if (!string.IsNullOrWhiteSpace(Party.Search) && !new[] { "null", "string" }.Contains(Party.Search, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.Search) && !new[] { "null", "string" }.Contains(party.Search, StringComparer.OrdinalIgnoreCase))
                     {
                         // A blank Search, or the literal "null" or "string" in any case, counts
                         // as absent.
@@ -93,32 +93,32 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                     // Each filter follows the same rule as Search: blank, "null" or "string" in
                     // any case means no filter.
-                    if (!string.IsNullOrWhiteSpace(Party.PartyLastName) && !new[] { "null", "string" }.Contains(Party.PartyLastName, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.PartyLastName) && !new[] { "null", "string" }.Contains(party.PartyLastName, StringComparer.OrdinalIgnoreCase))
                     {
                         whereClauses.Add("GNR.Party.LastName LIKE @PartyLastName");
                     }
 
-                    if (!string.IsNullOrWhiteSpace(Party.PartyName) && !new[] { "null", "string" }.Contains(Party.PartyName, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.PartyName) && !new[] { "null", "string" }.Contains(party.PartyName, StringComparer.OrdinalIgnoreCase))
                     {
                         whereClauses.Add("GNR.Party.Name LIKE @PartyName");
                     }
 
-                    if (!string.IsNullOrWhiteSpace(Party.PartyPhone) && !new[] { "null", "string" }.Contains(Party.PartyPhone, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.PartyPhone) && !new[] { "null", "string" }.Contains(party.PartyPhone, StringComparer.OrdinalIgnoreCase))
                     {
                         whereClauses.Add("GNR.PartyPhone.Phone LIKE @PartyPhone");
                     }
 
-                    if (!string.IsNullOrWhiteSpace(Party.PartyCode) && !new[] { "null", "string" }.Contains(Party.PartyCode, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.PartyCode) && !new[] { "null", "string" }.Contains(party.PartyCode, StringComparer.OrdinalIgnoreCase))
                     {
                         whereClauses.Add("ACC.DL.Code LIKE @PartyCode");
                     }
 
-                    if (!string.IsNullOrWhiteSpace(Party.PartyIdentification) && !new[] { "null", "string" }.Contains(Party.PartyIdentification, StringComparer.OrdinalIgnoreCase))
+                    if (!string.IsNullOrWhiteSpace(party.PartyIdentification) && !new[] { "null", "string" }.Contains(party.PartyIdentification, StringComparer.OrdinalIgnoreCase))
                     {
                         whereClauses.Add("GNR.Party.IdentificationCode LIKE @PartyIdentification");
                     }
 
-                    if (Party.Type > 0)
+                    if (party.Type > 0)
                         whereClauses.Add("GNR.Party.Type = @Type");
                 }
 
@@ -140,11 +140,11 @@ namespace Torleza.Modules.GNR.Repositories.Party
 
                 // Column names cannot be sent as parameters, so only names from this map reach the
                 // SQL text. A null or unknown SortBy, matched in any case, sorts by PartyId.
-                var sortColumn = allowedSortFields.TryGetValue(Party.SortBy ?? "", out var col)
+                var sortColumn = allowedSortFields.TryGetValue(party.SortBy ?? "", out var col)
                     ? col
                     : "GNR.Party.PartyId";
 
-                var sortDirection = Party.SortDesc ? "DESC" : "ASC";
+                var sortDirection = party.SortDesc ? "DESC" : "ASC";
 
                 // SQL Server needs the ORDER BY for OFFSET/FETCH. Skip defaults to 0 and Take to
                 // 50; Skip 100 with Take 50 returns rows 101 to 150.
@@ -160,16 +160,16 @@ namespace Torleza.Modules.GNR.Repositories.Party
                         sql,
                         new
                         {
-                            Party.PartyId,
-                            Search = $"%{LanguageConvertor.ArabicConvertor(Party.Search)}%",
-                            PartyLastName = $"%{LanguageConvertor.ArabicConvertor(Party.PartyLastName)}%",
-                            PartyName = $"%{LanguageConvertor.ArabicConvertor(Party.PartyName)}%",
-                            PartyPhone = $"%{Party.PartyPhone}%",
-                            PartyCode = $"%{Party.PartyCode}%",
-                            PartyIdentification = $"%{Party.PartyIdentification}%",
-                            Party.Type,
-                            Skip = Party.Skip ?? 0,
-                            Take = Party.Take ?? 50
+                            party.PartyId,
+                            Search = $"%{LanguageConvertor.ArabicConvertor(party.Search)}%",
+                            PartyLastName = $"%{LanguageConvertor.ArabicConvertor(party.PartyLastName)}%",
+                            PartyName = $"%{LanguageConvertor.ArabicConvertor(party.PartyName)}%",
+                            PartyPhone = $"%{party.PartyPhone}%",
+                            PartyCode = $"%{party.PartyCode}%",
+                            PartyIdentification = $"%{party.PartyIdentification}%",
+                            party.Type,
+                            Skip = party.Skip ?? 0,
+                            Take = party.Take ?? 50
                         },
                         transaction
                     );

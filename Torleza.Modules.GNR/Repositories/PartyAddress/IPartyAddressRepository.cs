@@ -11,9 +11,9 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
         /// <summary>
         /// Queries are shaped by a request DTO, while create and delete take data models directly.
         /// </summary>
-        Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest PartyAddress);
-        Task<int> CreatePartyAddressAsync(DataModelsCreatePartyAddress PartyAddress);
-        Task<int> DeletePartyAddressAsync(DataModelsDeletePartyAddress PartyAddress);
+        Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest partyAddress);
+        Task<int> CreatePartyAddressAsync(DataModelsCreatePartyAddress partyAddress);
+        Task<int> DeletePartyAddressAsync(DataModelsDeletePartyAddress partyAddress);
 
     }
 }

@@ -20,7 +20,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
             _idGenerationRepository = idGenerationRepository;
         }
 
-        public async Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest PartyAddress)
+        public async Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest partyAddress)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -32,14 +32,14 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
 
             var AConditions = new List<string>();
 
-            if (PartyAddress.PartyAddressId is > 0)
+            if (partyAddress.PartyAddressId is > 0)
                 AConditions.Add("PartyAddressId = @PartyAddressId");
             else
             {
-                if (!string.IsNullOrWhiteSpace(PartyAddress.Search))
+                if (!string.IsNullOrWhiteSpace(partyAddress.Search))
                     AConditions.Add("Address LIKE @Search");
 
-                if (PartyAddress.PartyRef is > 0)
+                if (partyAddress.PartyRef is > 0)
                     AConditions.Add("PartyRef = @PartyRef");
             }
 
@@ -53,27 +53,27 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
                     ["Address"] = "Address"
                 };
 
-            var SortColumn = SortableColumns.TryGetValue(PartyAddress.SortBy ?? "", out var col)
+            var SortColumn = SortableColumns.TryGetValue(partyAddress.SortBy ?? "", out var col)
                 ? col
                 : "PartyAddressId";
 
-            var Direction = PartyAddress.SortDesc ? "DESC" : "ASC";
+            var Direction = partyAddress.SortDesc ? "DESC" : "ASC";
 
             AQuery += $" ORDER BY {SortColumn} {Direction} OFFSET @Skip ROWS FETCH NEXT @Take ROWS ONLY";
 
             var result = await connection.QueryAsync<DataModelsGetPartyAddress>(AQuery, new
             {
-                PartyAddress.PartyAddressId,
-                PartyAddress.PartyRef,
-                Search = $"%{LanguageConvertor.ArabicConvertor(PartyAddress.Search)}%",
-                Skip = PartyAddress.Skip ?? 0,
-                Take = PartyAddress.Take ?? 50
+                partyAddress.PartyAddressId,
+                partyAddress.PartyRef,
+                Search = $"%{LanguageConvertor.ArabicConvertor(partyAddress.Search)}%",
+                Skip = partyAddress.Skip ?? 0,
+                Take = partyAddress.Take ?? 50
             });
 
             return result.ToList();
         }
 
-        public async Task<int> CreatePartyAddressAsync(DataModelsCreatePartyAddress PartyAddress)
+        public async Task<int> CreatePartyAddressAsync(DataModelsCreatePartyAddress partyAddress)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -81,7 +81,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
             using var transaction = connection.BeginTransaction();
             try
             {
-                if (PartyAddress.PartyRef is <= 0 or null)
+                if (partyAddress.PartyRef is <= 0 or null)
                     throw new Exception("مشتری انتخاب نشده است");
 
                 var id = await _idGenerationRepository.GetNextIdAsync("GNR.PartyAddress",
@@ -92,14 +92,14 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
                 var Param = new DynamicParameters(new Models.PartyAddress.PartyAddress()
                 {
                     PartyAddressId = id,
-                    PartyRef = (int)PartyAddress.PartyRef,
+                    PartyRef = (int)partyAddress.PartyRef,
                     IsMain = 0,
-                    Type = PartyAddress.Type ?? 6,
-                    Address = LanguageConvertor.ArabicConvertor(PartyAddress.Address),
-                    Adress_En = LanguageConvertor.ArabicConvertor(PartyAddress.Address),
-                    LocationRef = PartyAddress.LocationRef,
-                    ZipCode = PartyAddress.ZipCode,
-                    Title = LanguageConvertor.ArabicConvertor(PartyAddress.Title),
+                    Type = partyAddress.Type ?? 6,
+                    Address = LanguageConvertor.ArabicConvertor(partyAddress.Address),
+                    Adress_En = LanguageConvertor.ArabicConvertor(partyAddress.Address),
+                    LocationRef = partyAddress.LocationRef,
+                    ZipCode = partyAddress.ZipCode,
+                    Title = LanguageConvertor.ArabicConvertor(partyAddress.Title),
                     Version = 1
                 });
 
@@ -119,14 +119,14 @@ namespace Torleza.Modules.GNR.Repositories.PartyAddress
             }
         }
 
-        public async Task<int> DeletePartyAddressAsync(DataModelsDeletePartyAddress PartyAddress)
+        public async Task<int> DeletePartyAddressAsync(DataModelsDeletePartyAddress partyAddress)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
                 connection.Open();
 
             return await connection.ExecuteAsync("DELETE FROM [GNR].[PartyAddress] WHERE PartyAddressId = @PartyAddressId",
-                new { PartyAddressId = PartyAddress.PartyAddressId ?? 0 });
+                new { PartyAddressId = partyAddress.PartyAddressId ?? 0 });
         }
     }
 }

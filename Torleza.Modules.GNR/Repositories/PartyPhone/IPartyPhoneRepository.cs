@@ -11,9 +11,9 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
         /// <summary>
         /// The request DTO filters the query; expect an empty list rather than assuming rows.
         /// </summary>
-        Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest PartyPhone);
-        Task<int> CreatePartyPhoneAsync(DataModelsCreatePartyPhone PartyPhone);
-        Task<int> DeletePartyPhoneAsync(DataModelsDeletePartyPhone PartyPhone);
+        Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest partyPhone);
+        Task<int> CreatePartyPhoneAsync(DataModelsCreatePartyPhone partyPhone);
+        Task<int> DeletePartyPhoneAsync(DataModelsDeletePartyPhone partyPhone);
 
     }
 }

@@ -20,7 +20,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
             _idGenerationRepository = idGenerationRepository;
         }
 
-        public async Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest PartyPhone)
+        public async Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest partyPhone)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -36,18 +36,18 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
 
                 // An id takes precedence: when it is positive, the search text and PartyRef are
                 // ignored and only that row is matched.
-                if(PartyPhone.PartyPhoneId is >0)
+                if(partyPhone.PartyPhoneId is >0)
                     AConditions.Add("PartyPhoneId = @PartyPhoneId");
 
                 else
                 {
                     // Placeholder words and blank input count as no search; any other text is
                     // wrapped as %text% below, so it matches anywhere inside the stored number.
-                    if (PartyPhone.Search is not (null or "null" or "NULL" or "string"
+                    if (partyPhone.Search is not (null or "null" or "NULL" or "string"
                                                   or "STRING" or "String" or " " or ""))
                         AConditions.Add("Phone LIKE @Search");
 
-                    if (PartyPhone.PartyRef is > 0)
+                    if (partyPhone.PartyRef is > 0)
                         AConditions.Add("PartyRef = @PartyRef");
                 }
 
@@ -65,11 +65,11 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
 
                 // The sort column comes only from this allow-list because it is spliced into the
                 // SQL text; an unknown or null SortBy falls back to PartyPhoneId.
-                var SortColumn = SortableColumns.TryGetValue(PartyPhone.SortBy ?? "", out var col)
+                var SortColumn = SortableColumns.TryGetValue(partyPhone.SortBy ?? "", out var col)
                     ? col
                     : "PartyPhoneId";
 
-                var Direction = PartyPhone.SortDesc ? "DESC" : "ASC";
+                var Direction = partyPhone.SortDesc ? "DESC" : "ASC";
 
                 // OFFSET/FETCH requires the ORDER BY; with the defaults Skip 0 and Take 50, the
                 // first call returns rows 1 to 50.
@@ -77,11 +77,11 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
 
                 var result = await connection.QueryAsync<DataModelsGetPartyPhone>(AQuery, new
                 {
-                    PartyPhone.PartyPhoneId,
-                    PartyPhone.PartyRef,
-                    Search = $"%{PartyPhone.Search}%",
-                    Skip = PartyPhone.Skip ?? 0,
-                    Take = PartyPhone.Take ?? 50
+                    partyPhone.PartyPhoneId,
+                    partyPhone.PartyRef,
+                    Search = $"%{partyPhone.Search}%",
+                    Skip = partyPhone.Skip ?? 0,
+                    Take = partyPhone.Take ?? 50
                 }, transaction);
 
                 // An empty page comes back as an empty list, so paging past the last row or a
@@ -97,7 +97,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
             }
         }
 
-        public async Task<int> CreatePartyPhoneAsync(DataModelsCreatePartyPhone PartyPhone)
+        public async Task<int> CreatePartyPhoneAsync(DataModelsCreatePartyPhone partyPhone)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -105,23 +105,23 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
             using var transaction = connection.BeginTransaction();
             try
             {
-                if(PartyPhone.PartyRef is <= 0 or null)
+                if(partyPhone.PartyRef is <= 0 or null)
                     throw new Exception("مشتری انتخاب نشده است");
 
                 // The phone must be exactly 11 characters; a null phone fails here too, because
                 // null compared with 11 is not equal.
-                if(PartyPhone.Phone?.Length != 11)
+                if(partyPhone.Phone?.Length != 11)
                     throw new Exception("شماره الگوی اشتباهی دارد");
 
-                if(PartyPhone.Type is <=0 or null)
+                if(partyPhone.Type is <=0 or null)
                     throw new Exception("نوع وارد شده اشتباه است");
 
                 // Only 0 is accepted for IsMain, and the insert below always stores 0.
-                if(PartyPhone.IsMain is not 0)
+                if(partyPhone.IsMain is not 0)
                     throw new Exception("نوع فرعی اصلی اشتباه است");
 
                 // Update
-                if (PartyPhone.PartyPhoneId is > 0)
+                if (partyPhone.PartyPhoneId is > 0)
                 {
                     var AQuery = "UPDATE [GNR].[PartyPhone] " +
                                  "SET [Phone] = @Phone " +
@@ -129,8 +129,8 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
 
                     var AParam = new DynamicParameters(new Models.PartyPhone.PartyPhone()
                     {
-                        PartyPhoneId = (int)PartyPhone.PartyPhoneId,
-                        Phone = PartyPhone.Phone ?? ""
+                        PartyPhoneId = (int)partyPhone.PartyPhoneId,
+                        Phone = partyPhone.Phone ?? ""
                     });
 
                     var res = await connection.ExecuteAsync(AQuery, AParam, transaction);
@@ -140,7 +140,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                     else
                         return 0;
 
-                    return (int)PartyPhone.PartyPhoneId;
+                    return (int)partyPhone.PartyPhoneId;
                 }
 
                 // Create
@@ -165,10 +165,10 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                 var Param = new DynamicParameters(new Models.PartyPhone.PartyPhone()
                 {
                     PartyPhoneId = id,
-                    Phone = PartyPhone.Phone ?? "",
-                    Type = (int)PartyPhone.Type,
+                    Phone = partyPhone.Phone ?? "",
+                    Type = (int)partyPhone.Type,
                     IsMain = 0,
-                    PartyRef = (int)PartyPhone.PartyRef,
+                    PartyRef = (int)partyPhone.PartyRef,
                     Version = 1
                 });
 
@@ -188,7 +188,7 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
             }
         }
 
-        public async Task<int> DeletePartyPhoneAsync(DataModelsDeletePartyPhone PartyPhone)
+        public async Task<int> DeletePartyPhoneAsync(DataModelsDeletePartyPhone partyPhone)
         {
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
@@ -199,9 +199,9 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                 // Deletion is refused only when both keys are missing: the id is null or not
                 // positive and the phone is null, empty, "0" or one of the listed placeholder
                 // words; either key alone is enough to continue.
-                if (PartyPhone.PartyPhoneId is <= 0 or null && (PartyPhone.Phone?.Length == 0 ||
-                                                        PartyPhone.Phone == null ||
-                                                      PartyPhone.Phone is "null" or "0" or
+                if (partyPhone.PartyPhoneId is <= 0 or null && (partyPhone.Phone?.Length == 0 ||
+                                                        partyPhone.Phone == null ||
+                                                      partyPhone.Phone is "null" or "0" or
                                                     "string" or "String" or "STRING" or "NULL" or "Null"))
                     throw new Exception("جهت حذف باید یکی از شرط ها برقرار باشد");
 
@@ -211,8 +211,8 @@ namespace Torleza.Modules.GNR.Repositories.PartyPhone
                              "WHERE PartyPhoneId = @PartyPhoneId OR (@PartyPhoneId <= 0 AND Phone = @Phone)";
                 var AParam = new DynamicParameters(new Models.PartyPhone.PartyPhone()
                 {
-                    PartyPhoneId = PartyPhone.PartyPhoneId ?? 0,
-                    Phone = PartyPhone.Phone ?? ""
+                    PartyPhoneId = partyPhone.PartyPhoneId ?? 0,
+                    Phone = partyPhone.Phone ?? ""
                 });
 
                 var result = await connection.ExecuteAsync(AQuery, AParam, transaction);
