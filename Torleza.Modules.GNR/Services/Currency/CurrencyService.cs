@@ -19,9 +19,9 @@ namespace Torleza.Modules.GNR.Services.Currency
         /// <summary>
         /// The result list comes straight from the repository.
         /// </summary>
-        public async Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest question)
+        public async Task<List<DataModelsGetCurrency>> GetCurrencyAsync(GetCurrencyRequest currency)
         {
-            return await _CurrencyRepository.GetCurrencyAsync(question);
+            return await _CurrencyRepository.GetCurrencyAsync(currency);
         }
     }
 }

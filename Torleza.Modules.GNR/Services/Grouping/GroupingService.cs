@@ -19,9 +19,9 @@ namespace Torleza.Modules.GNR.Services.Grouping
         /// <summary>
         /// The result list comes straight from the repository.
         /// </summary>
-        public async Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest question)
+        public async Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest grouping)
         {
-            return await _GroupingRepository.GetGroupingAsync(question);
+            return await _GroupingRepository.GetGroupingAsync(grouping);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Torleza.Modules.GNR.Services.Grouping
         /// <summary>
         /// Passes a grouping request through and returns grouping data models.
         /// </summary>
-        Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest question);
+        Task<List<DataModelsGetGrouping>> GetGroupingAsync(GetGroupingRequest grouping);
 
     }
 }

@@ -10,7 +10,7 @@ namespace Torleza.Modules.GNR.Services.Location
         /// <summary>
         /// Passes a location request through and returns location data models.
         /// </summary>
-        Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest question);
+        Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest location);
 
     }
 }

@@ -19,9 +19,9 @@ namespace Torleza.Modules.GNR.Services.Location
         /// <summary>
         /// The result list comes straight from the repository.
         /// </summary>
-        public async Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest question)
+        public async Task<List<DataModelsGetLocation>> GetLocationAsync(GetLocationRequest location)
         {
-            return await _LocationRepository.GetLocationAsync(question);
+            return await _LocationRepository.GetLocationAsync(location);
         }
     }
 }

@@ -18,9 +18,9 @@ namespace Torleza.Modules.GNR.Services.Party
             _settings = options.Value;
         }
 
-        public async Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest question)
+        public async Task<List<DataModelsGetParty>> GetPartyAsync(GetPartyRequest party)
         {
-            return await _PartyRepository.GetPartyAsync(question);
+            return await _PartyRepository.GetPartyAsync(party);
         }
 
         public async Task<int> CreatePartyAsync(DataModelsCreateParty party)

@@ -17,9 +17,9 @@ namespace Torleza.Modules.GNR.Services.PartyAddress
             _PartyAddressRepository = PartyAddressRepository;
         }
 
-        public async Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest question)
+        public async Task<List<DataModelsGetPartyAddress>> GetPartyAddressAsync(GetPartyAddressRequest partyAddress)
         {
-            return await _PartyAddressRepository.GetPartyAddressAsync(question);
+            return await _PartyAddressRepository.GetPartyAddressAsync(partyAddress);
         }
 
         public async Task<int> CreatePartyAddressAsync(DataModelsCreatePartyAddress partyAddress)

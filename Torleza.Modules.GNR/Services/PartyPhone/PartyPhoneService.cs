@@ -17,9 +17,9 @@ namespace Torleza.Modules.GNR.Services.PartyPhone
             _PartyPhoneRepository = PartyPhoneRepository;
         }
 
-        public async Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest question)
+        public async Task<List<DataModelsGetPartyPhone>> GetPartyPhoneAsync(GetPartyPhoneRequest partyPhone)
         {
-            return await _PartyPhoneRepository.GetPartyPhoneAsync(question);
+            return await _PartyPhoneRepository.GetPartyPhoneAsync(partyPhone);
         }
 
         public async Task<int> CreatePartyPhoneAsync(DataModelsCreatePartyPhone partyPhone)
