@@ -1,7 +1,7 @@
 using System.Net;
 using System.Text.Json.Nodes;
 using Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice;
-using Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
+using Torleza.Modules.INV.Models.InventoryPurchaseInvoice;
 
 namespace Torleza.Tests.INV
 {

@@ -4,8 +4,8 @@ using Torleza.Modules.INV.DTOs.InventoryPurchaseInvoice;
 namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
 {
     /// <summary>
-    /// The full paths must stay as written, because inside this namespace the simple name
-    /// InventoryPurchaseInvoice resolves to the namespace Repositories.InventoryPurchaseInvoice.
+    /// The Models types are written with their namespace, because inside this namespace the simple
+    /// name InventoryPurchaseInvoice resolves to the namespace Repositories.InventoryPurchaseInvoice.
     /// Get may return null rather than a list.
     /// </summary>
     public interface IInventoryPurchaseInvoiceRepository
@@ -13,9 +13,8 @@ namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
         /// <summary>
         /// درج فاکتور خرید به همراه آیتم‌ها
         /// </summary>
-        Task<int> InsertInventoryPurchaseInvoiceAsync(Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.InventoryPurchaseInvoice invoice,
-            List<Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.
-                InventoryPurchaseInvoiceItem> items);
+        Task<int> InsertInventoryPurchaseInvoiceAsync(Models.InventoryPurchaseInvoice.InventoryPurchaseInvoice invoice,
+            List<Models.InventoryPurchaseInvoice.InventoryPurchaseInvoiceItem> items);
 
         /// <summary>
         /// حذف فاکتور خرید

@@ -1,7 +1,7 @@
 using Dapper;
 using Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
 using Torleza.Modules.INV.DTOs.InventoryPurchaseInvoice;
-using Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
+using Torleza.Modules.INV.Models.InventoryPurchaseInvoice;
 using Torleza.Modules.Shared;
 using Torleza.Modules.Shared.Repositories;
 using System.Data;
@@ -27,7 +27,7 @@ namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
         /// InventoryPurchaseInvoiceID means edit an existing row. A null or non-positive id means
         /// insert with a newly generated id and number.
         /// </summary>
-        public async Task<int> InsertInventoryPurchaseInvoiceAsync(global::Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.InventoryPurchaseInvoice invoice, List<InventoryPurchaseInvoiceItem> items)
+        public async Task<int> InsertInventoryPurchaseInvoiceAsync(Models.InventoryPurchaseInvoice.InventoryPurchaseInvoice invoice, List<InventoryPurchaseInvoiceItem> items)
         {
             using IDbConnection connection = _connection.CreateConnection();
             // The factory may hand back a connection that is already open, so it is opened only

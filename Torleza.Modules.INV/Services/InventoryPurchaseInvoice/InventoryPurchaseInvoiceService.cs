@@ -1,13 +1,13 @@
 using Microsoft.Extensions.Options;
 using Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
 using Torleza.Modules.INV.DTOs.InventoryPurchaseInvoice;
-using Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice;
+using Torleza.Modules.INV.Models.InventoryPurchaseInvoice;
 using Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice;
 using Torleza.Modules.Shared.Models;
 
 namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
 {
-    using InventoryPurchaseInvoice = Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice.InventoryPurchaseInvoice;
+    using InventoryPurchaseInvoice = Torleza.Modules.INV.Models.InventoryPurchaseInvoice.InventoryPurchaseInvoice;
 
     // ServiceImpl
     public class InventoryPurchaseInvoiceService : IInventoryPurchaseInvoiceService

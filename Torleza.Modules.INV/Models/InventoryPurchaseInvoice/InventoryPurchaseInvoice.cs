@@ -1,4 +1,4 @@
-namespace Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice
+namespace Torleza.Modules.INV.Models.InventoryPurchaseInvoice
 {
     /// <summary>
     /// Every member is nullable, so an instance can carry any subset of fields, and null stays

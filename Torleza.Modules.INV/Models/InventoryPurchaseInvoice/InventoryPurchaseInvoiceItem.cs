@@ -1,4 +1,4 @@
-namespace Torleza.Modules.INV.Models.InventoryPurchaseInvoice.Torleza.Modules.INV.DataModels.InventoryPurchaseInvoice
+namespace Torleza.Modules.INV.Models.InventoryPurchaseInvoice
 {
     public class InventoryPurchaseInvoiceItem
     {
