@@ -141,12 +141,12 @@ namespace Torleza.Modules.INV.Repositories.InventoryPurchaseInvoice
                 int invoiceId = await _idGenerationRepository.GetNextIdAsync("INV.InventoryPurchaseInvoice", connection, transaction);
                 // The id and the number are drawn on the same connection and transaction as the
                 // insert, so a rollback covers the rows that use them.
-                int InvoiceNumber = await _idGenerationRepository.GenerateNumberNoEntityAsync(connection, transaction, "INV.InventoryPurchaseInvoice");
+                int generatedNumber = await _idGenerationRepository.GenerateNumberNoEntityAsync(connection, transaction, "INV.InventoryPurchaseInvoice");
 
                 // Both generated values are written back onto the caller's object, so after a
                 // successful insert the caller holds the new id and number.
                 invoice.InventoryPurchaseInvoiceID = invoiceId;
-                invoice.Number = InvoiceNumber;
+                invoice.Number = generatedNumber;
 
                 // Creator and CreationDate are written only on this path. The update path never
                 // touches them.

@@ -184,11 +184,11 @@ namespace Torleza.Modules.INV.Repositories.Stock
                     WHERE StockID = @StockID";
                 // Zero affected rows becomes a not-found error, so a successful call always
                 // returns at least 1.
-                var affecdet= await connection.ExecuteAsync(query,new { StockID = stock.StockID }, transaction);
-                if(affecdet==0)
+                var affected= await connection.ExecuteAsync(query,new { StockID = stock.StockID }, transaction);
+                if(affected==0)
                     throw new Exception("انبار مورد نظر یافت نشد");
                 transaction.Commit();
-                return affecdet;
+                return affected;
             }
             catch (Exception ex)
             {

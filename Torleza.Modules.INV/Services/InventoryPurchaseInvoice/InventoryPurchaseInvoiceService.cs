@@ -39,7 +39,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                 TotalTransportPrice = invoice.TotalTransportPrice, TotalNetPrice = invoice.TotalNetPrice, TotalNetPriceInBaseCurrency = invoice.TotalNetPriceInBaseCurrency,
                 PaymentHeaderRef = invoice.PaymentHeaderRef, Type = invoice.Type, PartyAddressRef = invoice.PartyAddressRef, Description = invoice.Description
             };
-            List<InventoryPurchaseInvoiceItem> DataModelsCreateInventoryPurchaseInvoiceItem = new();
+            List<InventoryPurchaseInvoiceItem> invoicePurchaseItems = new();
             // PRE PROCESS
             if (invoice.Number == null || invoice.Number <= 0) invoicePurchase.Number = null;
             if (invoice.CurrencyRate == null || invoice.CurrencyRate <= 0) invoicePurchase.CurrencyRate = null;
@@ -60,7 +60,7 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
 
 
             // ITEMS
-            DataModelsCreateInventoryPurchaseInvoiceItem = new();
+            invoicePurchaseItems = new();
             if (items != null && items.Count > 0)
             {
                 int currentRowNumber = 1;
@@ -141,16 +141,16 @@ namespace Torleza.Modules.INV.Services.InventoryPurchaseInvoice
                     // Each new line starts at version 1.
                     invoicePurchaseItem.Version = 1;
                     currentRowNumber++;
-                    DataModelsCreateInventoryPurchaseInvoiceItem.Add(invoicePurchaseItem);
+                    invoicePurchaseItems.Add(invoicePurchaseItem);
                 }
             }
 
             // POST PROCESS
-            ApplyDefaultsIfEmpty(invoicePurchase, DataModelsCreateInventoryPurchaseInvoiceItem);
+            ApplyDefaultsIfEmpty(invoicePurchase, invoicePurchaseItems);
 
             // Returns the repository's result for the insert of the invoice and its lines
             // together.
-            return await _inventoryPurchaseInvoiceRepository.InsertInventoryPurchaseInvoiceAsync(invoicePurchase, DataModelsCreateInventoryPurchaseInvoiceItem);
+            return await _inventoryPurchaseInvoiceRepository.InsertInventoryPurchaseInvoiceAsync(invoicePurchase, invoicePurchaseItems);
         }
 
 

@@ -227,11 +227,11 @@ namespace Torleza.Modules.INV.Services.InventoryReceipt
             Models.InventoryReceipt.InventoryReceipt receipt,
             List<InventoryReceiptItem> items)
         {
-            var d = _settings.Defaults;
+            var defaults = _settings.Defaults;
 
             // Header
-            if (receipt.FiscalYearRef <= 0) receipt.FiscalYearRef = d.FiscalYearRef;
-            if (receipt.Creator <= 0) receipt.Creator = d.UserRef;
+            if (receipt.FiscalYearRef <= 0) receipt.FiscalYearRef = defaults.FiscalYearRef;
+            if (receipt.Creator <= 0) receipt.Creator = defaults.UserRef;
             // This must follow the Creator default, so a new receipt's last modifier equals its
             // resolved creator.
             if (receipt.LastModifier <= 0) receipt.LastModifier = receipt.Creator;
