@@ -152,8 +152,8 @@ namespace Torleza.Modules.INV.Repositories.InventoryReceipt
                     // اتصال FK
                     item.InventoryReceiptRef = receiptId;
 
-                    // Item columns that this insert does not list, such as Fee and NetPrice, are
-                    // still read back by the search query.
+                    // Item columns that this insert does not list, such as NetPrice, are still
+                    // read back by the search query.
                     await connection.ExecuteAsync(@"
                     INSERT INTO INV.InventoryReceiptItem
                     (
