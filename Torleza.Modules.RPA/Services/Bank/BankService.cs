@@ -1,6 +1,6 @@
 using Torleza.Modules.RPA.DataModels.Bank;
 using Torleza.Modules.RPA.DTOs.Bank;
-using Torleza.Modules.RPA.Repositorires.Bank;
+using Torleza.Modules.RPA.Repositories.Bank;
 
 namespace Torleza.Modules.RPA.Services.Bank
 {

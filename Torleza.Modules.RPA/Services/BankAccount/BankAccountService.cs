@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Options;
 using Torleza.Modules.RPA.DataModels.BankAccount;
 using Torleza.Modules.RPA.DTOs.BankAccount;
-using Torleza.Modules.RPA.Repositorires.BankAccount;
+using Torleza.Modules.RPA.Repositories.BankAccount;
 using Torleza.Modules.Shared.Models;
 
 namespace Torleza.Modules.RPA.Services.BankAccount

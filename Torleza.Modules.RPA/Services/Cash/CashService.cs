@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Options;
 using Torleza.Modules.RPA.DataModels.Cash;
 using Torleza.Modules.RPA.DTOs.Cash;
-using Torleza.Modules.RPA.Repositorires.Cash;
+using Torleza.Modules.RPA.Repositories.Cash;
 using Torleza.Modules.Shared.Models;
 
 namespace Torleza.Modules.RPA.Services.Cash

@@ -5,7 +5,7 @@ using Torleza.Modules.Shared.Repositories;
 using Torleza.Modules.RPA.DataModels.Cash;
 using Torleza.Modules.RPA.DTOs.Cash;
 
-namespace Torleza.Modules.RPA.Repositorires.Cash
+namespace Torleza.Modules.RPA.Repositories.Cash
 {
     /// <summary>
     /// Repository for cash boxes: inserts run in a transaction with a generated id, while updates,

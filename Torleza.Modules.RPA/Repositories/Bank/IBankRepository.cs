@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Torleza.Modules.RPA.DataModels.Bank;
 using Torleza.Modules.RPA.DTOs.Bank;
 
-namespace Torleza.Modules.RPA.Repositorires.Bank;
+namespace Torleza.Modules.RPA.Repositories.Bank;
 
 /// <summary>
 /// Read-only data access for banks; no create, update or delete exists here.

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Torleza.Modules.RPA.DataModels.Cash;
 using Torleza.Modules.RPA.DTOs.Cash;
 
-namespace Torleza.Modules.RPA.Repositorires.Cash;
+namespace Torleza.Modules.RPA.Repositories.Cash;
 
 /// <summary>
 /// Data access for cash boxes, with separate models for create, update, delete and listing.

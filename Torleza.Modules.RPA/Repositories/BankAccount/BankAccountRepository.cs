@@ -5,7 +5,7 @@ using Torleza.Modules.RPA.DataModels.BankAccount;
 using Torleza.Modules.Shared;
 using Torleza.Modules.Shared.Repositories;
 
-namespace Torleza.Modules.RPA.Repositorires.BankAccount;
+namespace Torleza.Modules.RPA.Repositories.BankAccount;
 
 public class BankAccountRepository : IBankAccountRepository
 {

@@ -5,7 +5,7 @@ using Torleza.Modules.Shared.Repositories;
 using Torleza.Modules.RPA.DataModels.Bank;
 using Torleza.Modules.RPA.DTOs.Bank;
 
-namespace Torleza.Modules.RPA.Repositorires.Bank
+namespace Torleza.Modules.RPA.Repositories.Bank
 {
     /// <summary>
     /// Read-only bank search that uses the same filtering, sort-whitelisting and paging rules as

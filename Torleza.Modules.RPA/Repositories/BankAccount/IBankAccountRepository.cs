@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Torleza.Modules.RPA.DataModels.BankAccount;
 using Torleza.Modules.RPA.DTOs.BankAccount;
 
-namespace Torleza.Modules.RPA.Repositorires.BankAccount;
+namespace Torleza.Modules.RPA.Repositories.BankAccount;
 
 /// <summary>
 /// Data access for bank accounts; each operation takes its own model type, so create, update and
