@@ -41,7 +41,7 @@ public class BankBranchRepository : IBankBranchRepository
         var bankBranchId = await _idGenerationRepository.GetNextIdAsync("INV.BankBranch", connection, transaction);
         // One timestamp is used for both CreationDate and LastModificationDate, so a new row shows
         // them equal. Local server time is used.
-        var zmnCreatedDate = DateTime.Now;
+        var now = DateTime.Now;
 
         var columns = new List<string> { "BankBranchId", "Version" };
         var values = new List<string> { "@BankBranchId", "@Version" };
@@ -89,7 +89,7 @@ public class BankBranchRepository : IBankBranchRepository
 
         columns.Add("CreationDate");
         values.Add("@CreationDate");
-        parameters.Add("CreationDate", zmnCreatedDate);
+        parameters.Add("CreationDate", now);
 
         columns.Add("LastModifier");
         values.Add("@LastModifier");
@@ -97,7 +97,7 @@ public class BankBranchRepository : IBankBranchRepository
 
         columns.Add("LastModificationDate");
         values.Add("@LastModificationDate");
-        parameters.Add("LastModificationDate", zmnCreatedDate);
+        parameters.Add("LastModificationDate", now);
 
         // Only fixed column names from the lists above are interpolated; every value goes in as a
         // parameter.
