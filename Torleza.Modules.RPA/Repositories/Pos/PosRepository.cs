@@ -389,10 +389,7 @@ public class PosRepository : IPosRepository
         {
             // The connection is disposed even when the query throws. That is why this method uses
             // try/finally instead of a using declaration.
-            if (connection is IDisposable disposableConnection)
-            {
-                disposableConnection.Dispose();
-            }
+            connection.Dispose();
         }
     }
 }
