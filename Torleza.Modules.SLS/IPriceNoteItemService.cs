@@ -1,8 +1,10 @@
 using Torleza.Modules.SLS.DataModels.PriceNoteItem;
 using Torleza.Modules.SLS.DTOs.PriceNoteItem;
 
+namespace Torleza.Modules.SLS;
+
 /// <summary>
-/// Declared in the global namespace, unlike the other service interfaces.
+/// Lookup of price list items.
 /// </summary>
 public interface IPriceNoteItemService
 {
