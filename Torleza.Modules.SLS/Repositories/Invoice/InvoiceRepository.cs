@@ -949,17 +949,15 @@ WHERE InvoiceID = @InvoiceID";
                             // invoices runs 51 queries.
                             foreach (var item in InvoiceList)
                             {
-                                var model = item;
                                 // The RIGHT OUTER JOIN keeps every line of the invoice, even one
                                 // whose item or unit is missing. Those lines come back with null
                                 // codes and titles.
                                 var selectInvoiceItems = "SELECT SLS.InvoiceItem.*, INV.Item.Code AS ItemCode, INV.Item.Title AS ItemTitle, INV.Stock.Code AS StockCode, INV.Stock.Title AS StockTitle, INV.Unit.Title AS UnitTitle, SLS.InvoiceItem.CustomerDiscount FROM INV.Unit LEFT OUTER JOIN INV.Item ON INV.Unit.UnitID = INV.Item.UnitRef RIGHT OUTER JOIN SLS.InvoiceItem ON INV.Item.ItemID = SLS.InvoiceItem.ItemRef LEFT OUTER JOIN INV.Stock ON SLS.InvoiceItem.StockRef = INV.Stock.StockID WHERE (SLS.InvoiceItem.InvoiceRef = @InvoiceRef)";
-                                var invoiceItem = (await connection.QueryAsync<DataModelGetInvoiceItem>(selectInvoiceItems, new
+                                item.InvoiceItem = (await connection.QueryAsync<DataModelGetInvoiceItem>(selectInvoiceItems, new
                                 {
                                     InvoiceRef = item.InvoiceID
                                 }, transaction)).ToList();
-                                model.InvoiceItem = invoiceItem;
-                                finalModel.Add(model);
+                                finalModel.Add(item);
                             }
 
 

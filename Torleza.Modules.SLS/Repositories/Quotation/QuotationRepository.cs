@@ -93,7 +93,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     // A non-positive header rate is treated as missing and set to 1.
                     if(quotation.Rate <=0)
                     {
-                        quotation.Rate=(decimal)sw;
+                        quotation.Rate=sw;
                     }
                     // The ID and Number are taken from the stored row, not from the request, so an
                     // edit never renumbers a quotation. A missing fiscal year keeps the stored one,
@@ -294,7 +294,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     }
                     if (quotation.Rate <= 0)
                     {
-                        quotation.Rate = (decimal)sw;
+                        quotation.Rate = sw;
                     }
                     // Header defaults for missing values: Creator, SaleType, Currency, FiscalYear
                     // and CustomerParty become 1, DeliveryLocation is always 1, and Version starts
@@ -652,8 +652,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
             {
                 // The ID or number is resolved to a single QuotationID first. The reload below
                 // then uses that ID alone.
-                var getId = connection.QueryFirstOrDefault<int?>("SELECT QuotationID FROM SLS.Quotation Where (Number = @Number OR QuotationID = @QuotationId) AND FiscalYearRef = (SELECT MAX(FiscalYearID) FROM FMK.FiscalYear)",new { quotation.Number, quotation.QuotationId },transaction:transaction);
-                quotation.QuotationId = getId;
+                quotation.QuotationId = connection.QueryFirstOrDefault<int?>("SELECT QuotationID FROM SLS.Quotation Where (Number = @Number OR QuotationID = @QuotationId) AND FiscalYearRef = (SELECT MAX(FiscalYearID) FROM FMK.FiscalYear)",new { quotation.Number, quotation.QuotationId },transaction:transaction);
                 if (quotation.QuotationId is null or <= 0)
                 {
                     throw new Exception("خطایی در ثبت فاکتور رخ داده است :  پیش فاکتوری یافت نشد");
@@ -723,7 +722,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                             CurrencyRef = model.CurrencyRef,
                             CustomerPartyCode = "",
                             CustomerPartyIdentificationCode = "",
-                            CustomerPartyRef = (int)model.CustomerPartyRef,
+                            CustomerPartyRef = model.CustomerPartyRef,
                             CustomerRealName = model.CustomerRealName,
                             Date = model.Date ?? DateTime.Now.Date,
                             Description = "",

@@ -445,7 +445,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     ProductPackQuantity = 0,
                     ProductPackRef = null,
                     ReturnedInvoiceItemID = newInvoicerItemID,
-                    ReturnedInvoiceRef = (int)newReturnedInvoiceId,
+                    ReturnedInvoiceRef = newReturnedInvoiceId,
                 };
 
                 item.RowID = row++;
@@ -457,14 +457,14 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
 
 
 
-            int maxIdCheck = await _idGenerationRepository.GetNextIdAsync(
+            await _idGenerationRepository.GetNextIdAsync(
                 "SLS.ReturnedInvoice",
                 connection,
                 transaction
             );
 
 
-            int maxIdCheckItem = await _idGenerationRepository.GetNextIdAsync(
+            await _idGenerationRepository.GetNextIdAsync(
                 "SLS.ReturnedInvoiceItem",
                 connection,
                 transaction
@@ -474,7 +474,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
             // The commit happens only after the header and every line are written. Anything thrown
             // before this point is undone by the handler below.
             transaction.Commit();
-            return (int)newReturnedInvoiceId;
+            return newReturnedInvoiceId;
         }
         catch (Exception ex)
         {
@@ -622,8 +622,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                                             }, transaction
                                         );
 
-                    List<DataModelsGetReturnedInvoiceItem> items = itemres.ToList();
-                    model.ReturnedInvoiceItem = items;
+                    model.ReturnedInvoiceItem = itemres.ToList();
                     finalModel.Add(model);
 
 
