@@ -15,12 +15,12 @@ namespace Torleza.Modules.SLS.Controllers
     [Route("api/v1/[controller]/[action]")]
     public class ReturnedInvoiceController : ControllerBase
     {
-        private readonly IReturnedInvoiceService _invoiceService;
+        private readonly IReturnedInvoiceService _returnedInvoiceService;
 
         public ReturnedInvoiceController(
-        IReturnedInvoiceService invoiceService)
+        IReturnedInvoiceService returnedInvoiceService)
         {
-            _invoiceService = invoiceService;
+            _returnedInvoiceService = returnedInvoiceService;
         }
 
         #region ReturnedInvoice
@@ -91,7 +91,7 @@ namespace Torleza.Modules.SLS.Controllers
 
             // A positive result counts as success. Zero or a negative value falls through to the
             // failure envelope.
-            var result = await _invoiceService.CreateReturnedInvoiceAsync(request.ReturnedInvoice, request.ReturnedInvoiceItem);
+            var result = await _returnedInvoiceService.CreateReturnedInvoiceAsync(request.ReturnedInvoice, request.ReturnedInvoiceItem);
             if (result > 0)
             {
                 var response = ApiResponse<object>.SuccessResponse(new
@@ -127,7 +127,7 @@ namespace Torleza.Modules.SLS.Controllers
 
                 }
             }
-            var result = await _invoiceService.DeleteReturnedInvoiceAsync(request);
+            var result = await _returnedInvoiceService.DeleteReturnedInvoiceAsync(request);
             // Zero affected records, for example when nothing matches, is reported as a failure.
             if (result > 0)
             {
@@ -155,7 +155,7 @@ namespace Torleza.Modules.SLS.Controllers
         [Authorize]
         public async Task<IActionResult> Get([FromBody] GetReturnedInvoiceRequest request)
         {
-            var Invoice = await _invoiceService.GetReturnedInvoiceAsync(request);
+            var Invoice = await _returnedInvoiceService.GetReturnedInvoiceAsync(request);
             // A null or empty list is answered as not found with HTTP 400.
             if (Invoice != null && Invoice.Count > 0)
             {

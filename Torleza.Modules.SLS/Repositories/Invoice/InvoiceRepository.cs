@@ -51,9 +51,9 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                             // Matches on InvoiceID or on Number, limited to the latest fiscal
                             // year. If the id and the number point at different invoices, the
                             // one with the id is edited.
-                            string selectInvoceQuery = "SELECT * FROM SLS.Invoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (InvoiceID = @InvoiceID OR Number = @Number) ORDER BY CASE WHEN InvoiceID = @InvoiceID THEN 0 ELSE 1 END";
+                            string selectInvoiceQuery = "SELECT * FROM SLS.Invoice WHERE FiscalYearRef = (SELECT MAX(FiscalYearId) FROM FMK.FiscalYear) AND (InvoiceID = @InvoiceID OR Number = @Number) ORDER BY CASE WHEN InvoiceID = @InvoiceID THEN 0 ELSE 1 END";
 
-                            var edit_Invoice = await connection.QueryFirstOrDefaultAsync<DataModelsGetInvoice>(selectInvoceQuery, new
+                            var edit_Invoice = await connection.QueryFirstOrDefaultAsync<DataModelsGetInvoice>(selectInvoiceQuery, new
                             {
                                 Invoice.InvoiceID,
                                 Invoice.Number
@@ -76,7 +76,7 @@ namespace Torleza.Modules.SLS.Repositories.Invoice
                                 // changes the invoice number. CustomerRealName_En takes the same
                                 // value as CustomerRealName, and NetPriceInBaseCurrency is filled
                                 // from NetPrice, or from the amounts times Rate when it is left out.
-                                string editeQuery = @"UPDATE [SLS].[Invoice] SET
+                                string editQuery = @"UPDATE [SLS].[Invoice] SET
                           CustomerPartyRef = @CustomerPartyRef
                         ,CustomerRealName = @CustomerRealName
                         ,CustomerRealName_En = @CustomerRealName
@@ -146,7 +146,7 @@ WHERE InvoiceID = @InvoiceID";
                                 param.Add("@LastModificationDate", DateTime.Now);
 
 
-                                var affectedRows = await connection.ExecuteAsync(editeQuery, param, transaction);
+                                var affectedRows = await connection.ExecuteAsync(editQuery, param, transaction);
 
                                 // Zero rows means the row vanished between the select and the
                                 // update. The throw sends control to the catch, which rolls back.

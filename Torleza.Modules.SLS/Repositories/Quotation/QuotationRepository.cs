@@ -35,8 +35,8 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
         /// </summary>
         public async Task<int> InsertQuotationAsync(DataModelsCreateQuotation quotation,List<DataModelsCreateQuotationItem>? items)
         {
-            // sw is never changed, so it only supplies the default rate of 1.
-            int sw = 1;
+            // defaultRate is never changed, so it only supplies the rate of 1.
+            int defaultRate = 1;
             using var connection = _dbConnectionFactory.CreateConnection();
             if (connection.State != ConnectionState.Open)
             {
@@ -46,7 +46,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
             try
             {
                 int row = 1;
-                int by;
+                int number;
                 DataModelsGetQuotation? edit_quotation = null;
                 // An edit is recognised only when the caller supplies a positive ID; a new quotation
                 // may carry its own number. The lookup is limited to the newest fiscal year (highest
@@ -93,7 +93,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     // A non-positive header rate is treated as missing and set to 1.
                     if(quotation.Rate <=0)
                     {
-                        quotation.Rate=sw;
+                        quotation.Rate=defaultRate;
                     }
                     // The ID and Number are taken from the stored row, not from the request, so an
                     // edit never renumbers a quotation. A missing fiscal year keeps the stored one,
@@ -256,7 +256,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         connection, 
                         transaction
                      );
-                    by = await _idGenerationRepository.GenerateNumberAsync(
+                    number = await _idGenerationRepository.GenerateNumberAsync(
                         connection,
                         transaction,
                         "SG.Sales.InvoiceManagement.Common.QuotationRow",
@@ -282,7 +282,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     // while Number = 77 stores 77 as sent.
                     if (quotation.Number is null or <= 0)
                     {
-                        quotation.Number = by;
+                        quotation.Number = number;
                     }
                     if (quotation.Date == null)
                     {
@@ -294,7 +294,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                     }
                     if (quotation.Rate <= 0)
                     {
-                        quotation.Rate = sw;
+                        quotation.Rate = defaultRate;
                     }
                     // Header defaults for missing values: Creator, SaleType, Currency, FiscalYear
                     // and CustomerParty become 1, DeliveryLocation is always 1, and Version starts
@@ -312,7 +312,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         Addition=quotation.Addition,
                         PriceInBaseCurrency = quotation.PriceInBaseCurrency ?? quotation.Price,
                         SaleTypeRef = quotation.SaleTypeRef ?? 1,
-                        Number = quotation.Number ?? by,
+                        Number = quotation.Number ?? number,
                         ExpirationDate = quotation.ExpirationDate.Value.Date,
                         AdditionInBaseCurrency = quotation.AdditionInBaseCurrency ?? quotation.Addition,
                         Tax = quotation.Tax,
@@ -713,7 +713,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         // No connection or transaction is passed to the invoice service. The
                         // invoice is therefore written outside this method's transaction, and the
                         // rollback below does not cover it.
-                        int newQuotationId = await _invoiceService.CreateInvoiceAsync(new DataModelsCreateInvoice
+                        int newInvoiceId = await _invoiceService.CreateInvoiceAsync(new DataModelsCreateInvoice
                         {
                             Number = null,
                             Addition = model.Addition,
@@ -759,7 +759,7 @@ namespace Torleza.Modules.SLS.Repositories.Quotation
                         // The loop returns after the first quotation. The reload filters by a
                         // single ID, so at most one is expected.
                         transaction.Commit();
-                        return newQuotationId;
+                        return newInvoiceId;
                     }
                 }
                 // Reached only if the reload returns null.

@@ -315,7 +315,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
             // Defaults match the edit path where both paths set a field: Rate 1, CurrencyRef 1,
             // SaleTypeRef 1, and Creator and LastModifier 1. SLRef defaults to 420. On creation,
             // LastModifier is the same as Creator.
-            ReturnedInvoice @do = new ReturnedInvoice
+            ReturnedInvoice newReturnedInvoice = new ReturnedInvoice
             {
                 ReturnedInvoiceId = newReturnedInvoiceId,
                 Date = Invoice.Date.Value.Date,
@@ -360,7 +360,7 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
             };
             const string sql = @"INSERT INTO [SLS].[ReturnedInvoice] ([ReturnedInvoiceId] ,[QuotationRef] ,[CustomerPartyRef] ,[CustomerRealName] ,[CustomerRealName_En] ,[SaleTypeRef] ,[PartyAddressRef] ,[Number] ,[Date] ,[CurrencyRef] ,[SLRef] ,[Price] ,[PriceInBaseCurrency] ,[Discount] ,[DiscountInBaseCurrency] ,[Addition] ,[AdditionInBaseCurrency] ,[Tax] ,[TaxInBaseCurrency] ,[Duty] ,[DutyInBaseCurrency] ,[AdditionFactor_VatEffective] ,[AdditionFactorInBaseCurrency_VatEffective] ,[AdditionFactor_VatIneffective] ,[AdditionFactorInBaseCurrency_VatIneffective] ,[NetPriceInBaseCurrency] ,[Rate] ,[Version] ,[Creator] ,[CreationDate] ,[LastModifier] ,[LastModificationDate] ,[FiscalYearRef] ,[VoucherRef] ,[PaymentHeaderRef] ,[Guid] ,[Description] ,[TaxPayerBillIssueDateTime] ,[SignatureRef]) VALUES (@ReturnedInvoiceId ,@QuotationRef ,@CustomerPartyRef ,@CustomerRealName ,@CustomerRealName_En ,@SaleTypeRef ,@PartyAddressRef ,@Number ,@Date ,@CurrencyRef ,@SLRef ,@Price ,@PriceInBaseCurrency ,@Discount ,@DiscountInBaseCurrency ,@Addition ,@AdditionInBaseCurrency ,@Tax ,@TaxInBaseCurrency ,@Duty ,@DutyInBaseCurrency ,@AdditionFactor_VatEffective ,@AdditionFactorInBaseCurrency_VatEffective ,@AdditionFactor_VatIneffective ,@AdditionFactorInBaseCurrency_VatIneffective ,@NetPriceInBaseCurrency ,@Rate ,@Version ,@Creator ,@CreationDate ,@LastModifier ,@LastModificationDate ,@FiscalYearRef ,@VoucherRef ,@PaymentHeaderRef ,@Guid ,@Description ,@TaxPayerBillIssueDateTime ,@SignatureRef)";
 
-            await connection.ExecuteAsync(sql, @do, transaction);
+            await connection.ExecuteAsync(sql, newReturnedInvoice, transaction);
 
 
 
@@ -399,14 +399,14 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     throw new Exception("کالا / خدمات یافت نشد");
                 }
 
-                int newInvoicerItemID = await _idGenerationRepository.GetNextIdAsync(
+                int newItemID = await _idGenerationRepository.GetNextIdAsync(
                         "SLS.ReturnedInvoiceItem",
                         connection,
                         transaction);
 
                 // Each line points to the header inserted just above. Both writes share this
                 // transaction, so the lines and the header are committed or discarded together.
-                ReturnedInvoiceItem ReturnedInvoiceItem = new ReturnedInvoiceItem
+                ReturnedInvoiceItem returnedInvoiceItem = new ReturnedInvoiceItem
                 {
                     Price = item.Price ?? 0,
                     Addition = item.Addition,
@@ -444,14 +444,14 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     PriceInfoPriceDiscount = 0,
                     ProductPackQuantity = 0,
                     ProductPackRef = null,
-                    ReturnedInvoiceItemID = newInvoicerItemID,
+                    ReturnedInvoiceItemID = newItemID,
                     ReturnedInvoiceRef = newReturnedInvoiceId,
                 };
 
                 item.RowID = row++;
-                const string query1 = @"INSERT INTO [SLS].[ReturnedInvoiceItem] ([ReturnedInvoiceItemID] ,[ReturnedInvoiceRef] ,[RowID] ,[ItemRef] ,[TracingRef] ,[StockRef] ,[Quantity] ,[SecondaryQuantity] ,[Fee] ,[Price] ,[PriceInBaseCurrency] ,[Discount] ,[DiscountInBaseCurrency] ,[PriceInfoDiscountRate] ,[CustomerDiscount] ,[CustomerDiscountRate] ,[PriceInfoPriceDiscount] ,[PriceInfoPercentDiscount] ,[AggregateAmountDiscountRate] ,[AggregateAmountPriceDiscount] ,[AggregateAmountPercentDiscount] ,[Addition] ,[AdditionInBaseCurrency] ,[Tax] ,[TaxInBaseCurrency] ,[Duty] ,[DutyInBaseCurrency] ,[AdditionFactor_VatEffective] ,[AdditionFactorInBaseCurrency_VatEffective] ,[AdditionFactor_VatIneffective] ,[AdditionFactorInBaseCurrency_VatIneffective] ,[NetPriceInBaseCurrency] ,[Rate] ,[InvoiceItemRef] ,[ReturnOrderItemRef] ,[Description] ,[Description_En] ,[DiscountReturnedInvoiceItemRef] ,[ProductPackRef] ,[ProductPackQuantity] ,[ReturnReasonRef] ,[ForDiscountReturnedOrderItemRef] ,[IsAggregateDiscountInvoiceItem] ,[ForDiscountInvoiceItemRef]) VALUES (@ReturnedInvoiceItemID ,@ReturnedInvoiceRef ,@RowID ,@ItemRef ,@TracingRef ,@StockRef ,@Quantity ,@SecondaryQuantity ,@Fee ,@Price ,@PriceInBaseCurrency ,@Discount ,@DiscountInBaseCurrency ,@PriceInfoDiscountRate ,@CustomerDiscount ,@CustomerDiscountRate ,@PriceInfoPriceDiscount ,@PriceInfoPercentDiscount ,@AggregateAmountDiscountRate ,@AggregateAmountPriceDiscount ,@AggregateAmountPercentDiscount ,@Addition ,@AdditionInBaseCurrency ,@Tax ,@TaxInBaseCurrency ,@Duty ,@DutyInBaseCurrency ,@AdditionFactor_VatEffective ,@AdditionFactorInBaseCurrency_VatEffective ,@AdditionFactor_VatIneffective ,@AdditionFactorInBaseCurrency_VatIneffective ,@NetPriceInBaseCurrency ,@Rate ,@InvoiceItemRef ,@ReturnOrderItemRef ,@Description ,@Description_En ,@DiscountReturnedInvoiceItemRef ,@ProductPackRef ,@ProductPackQuantity ,@ReturnReasonRef ,@ForDiscountReturnedOrderItemRef ,@IsAggregateDiscountInvoiceItem ,@ForDiscountInvoiceItemRef)";
+                const string insertItemQuery = @"INSERT INTO [SLS].[ReturnedInvoiceItem] ([ReturnedInvoiceItemID] ,[ReturnedInvoiceRef] ,[RowID] ,[ItemRef] ,[TracingRef] ,[StockRef] ,[Quantity] ,[SecondaryQuantity] ,[Fee] ,[Price] ,[PriceInBaseCurrency] ,[Discount] ,[DiscountInBaseCurrency] ,[PriceInfoDiscountRate] ,[CustomerDiscount] ,[CustomerDiscountRate] ,[PriceInfoPriceDiscount] ,[PriceInfoPercentDiscount] ,[AggregateAmountDiscountRate] ,[AggregateAmountPriceDiscount] ,[AggregateAmountPercentDiscount] ,[Addition] ,[AdditionInBaseCurrency] ,[Tax] ,[TaxInBaseCurrency] ,[Duty] ,[DutyInBaseCurrency] ,[AdditionFactor_VatEffective] ,[AdditionFactorInBaseCurrency_VatEffective] ,[AdditionFactor_VatIneffective] ,[AdditionFactorInBaseCurrency_VatIneffective] ,[NetPriceInBaseCurrency] ,[Rate] ,[InvoiceItemRef] ,[ReturnOrderItemRef] ,[Description] ,[Description_En] ,[DiscountReturnedInvoiceItemRef] ,[ProductPackRef] ,[ProductPackQuantity] ,[ReturnReasonRef] ,[ForDiscountReturnedOrderItemRef] ,[IsAggregateDiscountInvoiceItem] ,[ForDiscountInvoiceItemRef]) VALUES (@ReturnedInvoiceItemID ,@ReturnedInvoiceRef ,@RowID ,@ItemRef ,@TracingRef ,@StockRef ,@Quantity ,@SecondaryQuantity ,@Fee ,@Price ,@PriceInBaseCurrency ,@Discount ,@DiscountInBaseCurrency ,@PriceInfoDiscountRate ,@CustomerDiscount ,@CustomerDiscountRate ,@PriceInfoPriceDiscount ,@PriceInfoPercentDiscount ,@AggregateAmountDiscountRate ,@AggregateAmountPriceDiscount ,@AggregateAmountPercentDiscount ,@Addition ,@AdditionInBaseCurrency ,@Tax ,@TaxInBaseCurrency ,@Duty ,@DutyInBaseCurrency ,@AdditionFactor_VatEffective ,@AdditionFactorInBaseCurrency_VatEffective ,@AdditionFactor_VatIneffective ,@AdditionFactorInBaseCurrency_VatIneffective ,@NetPriceInBaseCurrency ,@Rate ,@InvoiceItemRef ,@ReturnOrderItemRef ,@Description ,@Description_En ,@DiscountReturnedInvoiceItemRef ,@ProductPackRef ,@ProductPackQuantity ,@ReturnReasonRef ,@ForDiscountReturnedOrderItemRef ,@IsAggregateDiscountInvoiceItem ,@ForDiscountInvoiceItemRef)";
 
-                await connection.ExecuteAsync(query1, ReturnedInvoiceItem, transaction);
+                await connection.ExecuteAsync(insertItemQuery, returnedInvoiceItem, transaction);
             }
 
 
@@ -609,13 +609,13 @@ public class ReturnedInvoiceRepository : IReturnedInvoiceRepository
                     // The RIGHT OUTER JOIN keeps lines whose item no longer exists; their item,
                     // unit and stock fields come back null. A stock row is joined only when
                     // StockRef matches.
-                    string query1 = "SELECT SLS.ReturnedInvoiceItem.*, INV.Item.Code AS ItemCode, INV.Item.Title AS ItemTitle, INV.Stock.Code AS StockCode, INV.Stock.Title AS StockTitle, INV.Unit.Title AS UnitTitle FROM INV.Unit LEFT OUTER JOIN INV.Item ON INV.Unit.UnitID = INV.Item.UnitRef RIGHT OUTER JOIN SLS.ReturnedInvoiceItem ON INV.Item.ItemID = SLS.ReturnedInvoiceItem.ItemRef LEFT OUTER JOIN INV.Stock ON SLS.ReturnedInvoiceItem.StockRef = INV.Stock.StockID WHERE (SLS.ReturnedInvoiceItem.ReturnedInvoiceRef = @ReturnedInvoiceRef)";
+                    string selectItemsQuery = "SELECT SLS.ReturnedInvoiceItem.*, INV.Item.Code AS ItemCode, INV.Item.Title AS ItemTitle, INV.Stock.Code AS StockCode, INV.Stock.Title AS StockTitle, INV.Unit.Title AS UnitTitle FROM INV.Unit LEFT OUTER JOIN INV.Item ON INV.Unit.UnitID = INV.Item.UnitRef RIGHT OUTER JOIN SLS.ReturnedInvoiceItem ON INV.Item.ItemID = SLS.ReturnedInvoiceItem.ItemRef LEFT OUTER JOIN INV.Stock ON SLS.ReturnedInvoiceItem.StockRef = INV.Stock.StockID WHERE (SLS.ReturnedInvoiceItem.ReturnedInvoiceRef = @ReturnedInvoiceRef)";
 
 
                     // This runs one item query per header, so a page of 50 returns costs 51
                     // queries.
                     var itemres = await connection.QueryAsync<DataModelsGetReturnedInvoiceItem>(
-                                            sql: query1,
+                                            sql: selectItemsQuery,
                                             new
                                             {
                                                 ReturnedInvoiceRef = model.ReturnedInvoiceID,

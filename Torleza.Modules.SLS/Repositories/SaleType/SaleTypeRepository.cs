@@ -63,7 +63,7 @@ public class SaleTypeRepository(IDbConnectionFactory dbConnectionFactory, IIdGen
 
             // Skip defaults to 0 and Take to 50 when the request leaves them null, so a bare
             // request returns the first 50 rows.
-            var exists = await connection.QueryAsync<DataModelsGetSaleType>(sql, new
+            var saleTypes = await connection.QueryAsync<DataModelsGetSaleType>(sql, new
             {
                 SaleType.SaleTypeId,
                 Skip = SaleType.Skip ?? 0,
@@ -72,9 +72,9 @@ public class SaleTypeRepository(IDbConnectionFactory dbConnectionFactory, IIdGen
 
             // An empty page is treated as not found and thrown rather than returned as an empty
             // list.
-            if (exists.Any())
+            if (saleTypes.Any())
             {
-                return exists.ToList();
+                return saleTypes.ToList();
             }
             else
             {

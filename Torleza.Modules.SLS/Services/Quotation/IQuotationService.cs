@@ -9,7 +9,7 @@ namespace Torleza.Modules.SLS.Services.Quotation
     /// </summary>
     public interface IQuotationService
     {
-        #region QuotationReturn
+        #region Quotation
 
         /// <summary>
         /// Items are never empty when called from QuotationController.

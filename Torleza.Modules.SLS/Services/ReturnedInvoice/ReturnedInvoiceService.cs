@@ -11,12 +11,12 @@ namespace Torleza.Modules.SLS.Services.ReturnedInvoice
     /// </summary>
     public class ReturnedInvoiceService : IReturnedInvoiceService
     {
-        private readonly IReturnedInvoiceRepository _InvoiceRepository;
+        private readonly IReturnedInvoiceRepository _returnedInvoiceRepository;
         private readonly TorlezaSettings _settings;
 
-        public ReturnedInvoiceService(IReturnedInvoiceRepository InvoiceRepository, IOptions<TorlezaSettings> options)
+        public ReturnedInvoiceService(IReturnedInvoiceRepository returnedInvoiceRepository, IOptions<TorlezaSettings> options)
         {
-            _InvoiceRepository = InvoiceRepository;
+            _returnedInvoiceRepository = returnedInvoiceRepository;
             _settings = options.Value;
         }
 
@@ -26,17 +26,17 @@ namespace Torleza.Modules.SLS.Services.ReturnedInvoice
             // sale type, currency or creator.
             ApplyDefaultsIfEmpty(Invoice);
 
-            return await _InvoiceRepository.InsertReturnedInvoiceAsync(Invoice, items);
+            return await _returnedInvoiceRepository.InsertReturnedInvoiceAsync(Invoice, items);
         }
 
         public async Task<int> DeleteReturnedInvoiceAsync(DataModelsDeleteReturnedInvoice Invoice)
         {
-            return await _InvoiceRepository.DeleteReturnedInvoiceAsync(Invoice);
+            return await _returnedInvoiceRepository.DeleteReturnedInvoiceAsync(Invoice);
         }
 
         public async Task<List<DataModelsGetReturnedInvoice>> GetReturnedInvoiceAsync(GetReturnedInvoiceRequest question)
         {
-            return await _InvoiceRepository.GetReturnedInvoiceAsync(question);
+            return await _returnedInvoiceRepository.GetReturnedInvoiceAsync(question);
         }
 
         private void ApplyDefaultsIfEmpty(DataModelsCreateReturnedInvoice Invoice)
